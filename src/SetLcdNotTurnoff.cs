@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SetLcdNotTurnoff : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+	/// <summary>
+	/// Empty component with no members.
+	/// </summary>
+	public class NetworkDiscoveryCustom : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+    public class PowerupShield : Powerup
+    {
+        public int amount = 3;
+
+        public override bool Apply(Player p)
+        {
+            int s = p.GetView().GetShield();
+            // Refused only at exactly this amount; any other shield value is set to amount.
+            if (s == amount) return false; // already has shield
+
+            p.GetView().SetShield(amount);
+            return true;
+        }
+    }
+}

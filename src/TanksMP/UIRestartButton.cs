@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TanksMP
+{
+	/// <summary>
+	/// Has no members, so attaching it adds no behaviour.
+	/// </summary>
+	public class UIRestartButton : MonoBehaviour
+	{
+	}
+}

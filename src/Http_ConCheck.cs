@@ -23,5 +23,24 @@ public class Http_ConCheck : HttpBase
     protected override void ReceiveData( Dictionary<string, object> _data )
     {
         int result = HttpMgr.GetConvertInt( _data, "result" );
+        m_result = result;
+    }
+
+    int m_result;
+
+    // result 0 : 지금 로그인이 유효하다 -> onOk. 그 외 : 다른 곳에서 다시 로그인됨. 연결 실패는 HttpBase 가 알린다.
+    public IEnumerator<float> _ConnectionCheckRoutine( System.Action onOk )
+    {
+        Perform();
+        while ( m_progress == Progress.InProgress )
+            yield return 0f;
+
+        if ( m_progress != Progress.Successful )
+            yield break;
+
+        if ( m_result == 0 )
+            onOk();
+        else
+            TanksMP.NetworkManagerCustom.GetInstance().ExitGameByDoubleLogin();
     }
 }

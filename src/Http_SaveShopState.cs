@@ -12,7 +12,7 @@ public class Http_SaveShopState : HttpBase
 
     protected override WWW GetWWW()
     {
-        string ShopJson = System.Text.Encoding.UTF8.GetString(dmShopScript.instance.GetJsonStateOfThisShop().bytes);
+        string ShopJson = dmShopScript.instance.SaveShopStateToJson();
 
         HttpWWW_json http = (HttpWWW_json)m_httpWWW;
         http.ClearData();

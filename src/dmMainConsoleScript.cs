@@ -1,7 +1,6 @@
 using System;
 using Opencoding.CommandHandlerSystem;
 using Opencoding.Console;
-using Photon;
 using TanksMP;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;

@@ -55,7 +55,7 @@ namespace TanksMP
 			// leaves the singleton unset and skips the room reads below, which need a room.
 			if(enable_auto_change_scene && !PhotonNetwork.connected)
 			{
-				SceneManager.LoadScene("intro");
+				SceneManager.LoadScene("Intro");
 				return;
 			}
 

@@ -978,7 +978,7 @@ namespace TanksMP
                 return;
             }
 
-            if (dmAccountDataManager.instance.loginState != AccountLoginState.notLogin)
+            if (dmAccountDataManager.instance.loginState != LoginState.Logout)
             {
                 HttpMgr.instance.saveCurrSel.Perform();
                 HttpMgr.instance.logout.Perform();
@@ -990,7 +990,7 @@ namespace TanksMP
         private void OnApplicationQuit()
         {
             // 로그아웃 로직을 불러온다.
-            if (dmAccountDataManager.instance.loginState != AccountLoginState.notLogin)
+            if (dmAccountDataManager.instance.loginState != LoginState.Logout)
             {
                 HttpMgr.instance.saveCurrSel.Perform();
                 HttpMgr.instance.logout.Perform();

@@ -1655,7 +1655,7 @@ namespace TanksMP
         {
             Debug.Log(a+", "+b);
             Debug.Log(PhotonView.Find(a).GetName());
-            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, (int)a, (int)b);
+            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, (short)a, (short)PhotonView.Find(a).GetTeam(), (short)b, (short)PhotonView.Find(b).GetTeam());
         }
     }
 }

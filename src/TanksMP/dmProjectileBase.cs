@@ -129,7 +129,7 @@ namespace TanksMP
 				return false;
 			}
 			// 생존상태가 아닌 상대에게도 유효하지 않음.
-			if (player.charState == CharacterState.Invincible)
+			if (player.charState == CharacterLifeState.Invincible)
 			{
 				return false;
 			}

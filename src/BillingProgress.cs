@@ -1,0 +1,7 @@
+public enum BillingProgress
+{
+	Idle,
+	InProgress,
+	Sucessful,
+	Failed
+}

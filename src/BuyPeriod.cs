@@ -1,0 +1,5 @@
+public enum BuyPeriod
+{
+    permanent,
+    period
+}

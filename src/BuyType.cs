@@ -1,0 +1,7 @@
+public enum BuyType
+{
+    cash,
+    coin,
+    owned,
+    none
+}

@@ -1,0 +1,6 @@
+public enum LoginState
+{
+    Logout,
+    LoginByGoogle,
+    LoginByFacebook
+}

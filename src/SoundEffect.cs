@@ -1,0 +1,5 @@
+public enum SoundEffect
+{
+    buttonSound1,
+    buyComplete
+}

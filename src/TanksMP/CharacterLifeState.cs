@@ -1,0 +1,9 @@
+namespace TanksMP
+{
+	public enum CharacterLifeState
+	{
+		Alived,
+		Dead,
+		Invincible
+	}
+}

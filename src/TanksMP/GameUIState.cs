@@ -1,0 +1,7 @@
+namespace TanksMP
+{
+	public enum GameUIState
+	{
+		InGame
+	}
+}

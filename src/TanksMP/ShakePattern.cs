@@ -1,0 +1,9 @@
+namespace TanksMP
+{
+	public enum ShakePattern
+	{
+		Horizontal,
+		Vertical,
+		Sphere
+	}
+}

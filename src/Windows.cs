@@ -1,0 +1,10 @@
+public enum Windows
+{
+    Intro,
+    Login,
+    Main,
+    FindRoom,
+    CreateRoom,
+    Shop,
+    Setting
+}

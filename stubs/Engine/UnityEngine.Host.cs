@@ -72,8 +72,10 @@ namespace UnityEngine
 			return go;
 		}
 
+		// After Application.Quit no frame runs any more, as the player shuts down.
 		public static void Frame(float deltaTime)
 		{
+			if (QuitRequested) return;
 			WWW.WaitPending(10f);
 			(keys, nextKeys) = (nextKeys, keys);
 			nextKeys.Clear();

@@ -1,0 +1,158 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TanksMP;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// The host's part: registers the scenes, loads scene 0 and turns typed lines into input.
+public static class Host
+{
+	public static string ServerUrl;
+	public const int IntroIndex = 3;
+	// Simulated time that passes after each typed line.
+	public static float Step = 0.5f;
+
+	public static void Setup(string serverUrl)
+	{
+		ServerUrl = serverUrl;
+		EngineHost.Reset();
+		PhotonHost.Reset();
+		EngineHost.RegisterScene(0, "Start", StartScene.Build);
+		EngineHost.RegisterScene(IntroIndex, "Intro", IntroScene.Build);
+		SceneManager.LoadScene(0);
+	}
+
+	// Carries out a typed line, then lets Step seconds pass; returns what the line prints.
+	public static string Run(string line)
+	{
+		string output = Apply(line);
+		if (!line.TrimStart().StartsWith("wait"))
+			EngineHost.Run(Step);
+		return output;
+	}
+
+	// An exception in a handler is logged, as the engine's event system does.
+	public static string Apply(string line)
+	{
+		try { return Do(line); }
+		catch (Exception e) { Debug.LogException(e); return ""; }
+	}
+
+	static string Do(string line)
+	{
+		string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return "";
+		string rest = words.Length > 1 ? words[1] : "";
+		string[] args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		switch (words[0])
+		{
+			case "click": return Click(rest);
+			case "type": return Type(args.Length > 0 ? args[0] : "", args.Length > 0 ? rest.Substring(args[0].Length).Trim() : "");
+			case "set": return args.Length == 2 ? Set(args[0], args[1]) : "usage: set NAME VALUE";
+			case "key":
+				if (!Enum.TryParse(rest, true, out KeyCode key))
+					return "no key " + rest;
+				EngineHost.KeyDown(key);
+				return "";
+			case "touch": EngineHost.Touch(); return "";
+			case "wait":
+				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				return "";
+			case "show": return Show();
+			case "cmd": return Opencoding.CommandHandlerSystem.CommandHandlers.Execute(rest) ? "" : "command not run: " + rest;
+			case "pause":
+				EngineHost.Pause(true);
+				EngineHost.Run(Step);
+				EngineHost.Pause(false);
+				return "";
+			case "quit": EngineHost.Quit(); return "";
+			default: return "unknown line: " + line;
+		}
+	}
+
+	static string Click(string name)
+	{
+		GameObject go = Ui.Find(name);
+		if (go != null && go.GetComponent<Button>() is Button b && b.IsInteractable())
+			b.Press();
+		else if (go != null && go.GetComponent<Toggle>() is Toggle t && t.IsInteractable())
+			t.Press();
+		else
+			return "no active button or toggle " + name;
+		return "";
+	}
+
+	static string Type(string name, string text)
+	{
+		InputField f = Ui.Find<InputField>(name);
+		if (f == null)
+			return "no active input field " + name;
+		f.Type(text);
+		return "";
+	}
+
+	static string Set(string name, string value)
+	{
+		if (Ui.Find<Dropdown>(name) is Dropdown d)
+		{
+			int i = d.options.FindIndex(o => o.text == value);
+			d.value = i >= 0 ? i : int.Parse(value);
+		}
+		else if (Ui.Find<Slider>(name) is Slider s)
+			s.value = float.Parse(value, CultureInfo.InvariantCulture);
+		else
+			return "no active dropdown or slider " + name;
+		return "";
+	}
+
+	// The active screen: every active object that shows something, indented under its parents.
+	public static string Show()
+	{
+		StringBuilder sb = new StringBuilder();
+		sb.AppendLine("[" + SceneManager.GetActiveScene().name + "]");
+		foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && !t.name.StartsWith("[")))
+			Show(root, 0, sb);
+		return sb.ToString().TrimEnd();
+	}
+
+	static bool Show(Transform t, int depth, StringBuilder sb)
+	{
+		if (!t.gameObject.activeInHierarchy)
+			return false;
+		string state = State(t.gameObject);
+		bool shown = false;
+		StringBuilder children = new StringBuilder();
+		for (int i = 0; i < t.childCount; i++)
+			shown |= Show(t.GetChild(i), depth + 1, children);
+		bool leaf = t.childCount == 0 && t.GetComponent<MonoBehaviour>() == null;
+		if (!shown && state == null && !leaf)
+			return false;
+		sb.Append(' ', depth * 2).Append(t.name);
+		if (state != null)
+			sb.Append(' ').Append(state);
+		sb.AppendLine();
+		sb.Append(children);
+		return true;
+	}
+
+	static string State(GameObject go)
+	{
+		if (go.GetComponent<Text>() is Text text)
+			return text.enabled && text.text.Length > 0 ? "\"" + text.text.Replace("\n", " / ") + "\"" : null;
+		if (go.GetComponent<InputField>() is InputField f)
+			return "[input \"" + f.text + "\"]";
+		if (go.GetComponent<Dropdown>() is Dropdown d)
+			return "[dropdown " + (d.options.Count > d.value ? d.options[d.value].text : d.value.ToString()) + "]";
+		if (go.GetComponent<Slider>() is Slider s)
+			return "[slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture) + "]";
+		if (go.GetComponent<Toggle>() is Toggle t)
+			return "[toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : ", disabled") + "]";
+		if (go.GetComponent<Button>() is Button b)
+			return b.IsInteractable() ? "[button]" : "[button, disabled]";
+		return null;
+	}
+}

@@ -20,8 +20,12 @@ public static class Host
 		ServerUrl = serverUrl;
 		EngineHost.Reset();
 		PhotonHost.Reset();
+		// A new start is signed out of Google and Facebook (their settings, DeviceAccount, stay).
+		GooglePlayConnection.Instance.Disconnect();
+		Facebook.FacebookLogin.LogOut();
 		EngineHost.RegisterScene(0, "Start", StartScene.Build);
 		EngineHost.RegisterScene(IntroIndex, "Intro", IntroScene.Build);
+		EngineHost.Build(MapScene.Register);
 		SceneManager.LoadScene(0);
 	}
 
@@ -70,8 +74,27 @@ public static class Host
 				EngineHost.Pause(false);
 				return "";
 			case "quit": EngineHost.Quit(); return "";
+			case "other": return args.Length >= 2 ? Other(args[0], args[1], args.Length > 2 ? args[2] : null) : "usage: other NICK ROOM [PASSWORD]";
+			case "join": return args.Length < 1 ? "usage: join NICK [TEAM]" : !PhotonHost.Join(PhotonHost.Client(args[0])) ? args[0] + " could not join" : MapScene.Joined(PhotonHost.Client(args[0]), args.Length > 1 ? args[1] : null);
+			case "send": return args.Length >= 2 ? MapScene.Send(args[0], args[1], args.Length > 2 ? args[2] : null) : "usage: send OBJECT METHOD [OBJECT]";
+			case "stick": return MapScene.Stick(args);
+			case "press": case "release": return MapScene.Touch(words[0] == "press", rest);
+			case "leave": return args.Length < 1 ? "usage: leave NICK" : PhotonHost.Leave(PhotonHost.Client(args[0])) ? MapScene.Reorder(PhotonHost.Client(args[0])) : args[0] + " is in no room";
 			default: return "unknown line: " + line;
 		}
+	}
+
+	// Another player opens a room with the properties the game's CreateRoom (and its OnCreatedRoom) sets.
+	static string Other(string nick, string room, string password)
+	{
+		var props = new ExitGames.Client.Photon.Hashtable
+		{
+			{ "time", 600 }, { "roundtime", dmTimeCode.hideAndStopTime }, { "starttime", dmTimeCode.hideAndStopTime }, { "MapNumber", 1 }, { "GameMode", 0 },
+			{ "GamePerRounds", 1 }, { "LevelName", "Intro" }, { "RoomState", "False" }, { "isStartConditionReady", false }, { "HasStarted", false },
+			{ "GameState", GameStateForMaster.WaitForGameStartCondition }, { "PassWord", password ?? "@None" }, { "size", new int[2] }, { "score", new int[2] },
+		};
+		string[] lobby = { "GamePerRounds", "TimeRoom", "LevelName", "RoomState", "PassWord", "isStartConditionReady", "HasStarted", "GameMode", "MapNumber" };
+		return PhotonHost.OpenRoom(PhotonHost.Client(nick), room, props, lobby) != null ? "" : nick + " could not open " + room;
 	}
 
 	static string Click(string name)
@@ -153,6 +176,10 @@ public static class Host
 			return "[toggle " + (t.isOn ? "on" : "off") + (t.IsInteractable() ? "" : ", disabled") + "]";
 		if (go.GetComponent<Button>() is Button b)
 			return b.IsInteractable() ? "[button]" : "[button, disabled]";
+		if (go.GetComponent<EnergyBar>() is EnergyBar bar)
+			return "[bar " + bar.valueCurrent + "]";
+		if (go.GetComponent<ETCButton>() is ETCButton eb && eb.visible || go.GetComponent<ETCJoystick>() is ETCJoystick j && j.visible)
+			return "[touch]";
 		return null;
 	}
 }

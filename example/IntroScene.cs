@@ -107,17 +107,24 @@ public static class IntroScene
 		Ui.Btn("PasswordOkButton", ui.password_panel.transform, () => ui.OnPasswordInput(pw));
 	}
 
-	// The room-list item prefab: a toggle with roomInfo and its texts.
+	// The room-list item prefab: a toggle with roomInfo and its texts, named "Room:NAME" once listed.
 	static GameObject RoomItem()
 	{
 		Toggle item = Ui.Tog("RoomItem", null, false);
 		roomInfo info = item.gameObject.AddComponent<roomInfo>();
+		item.gameObject.AddComponent<RoomItemName>();
 		Transform t = item.transform;
 		info.text_RoomName = Ui.Label("RoomName", t);
 		info.text_Mode = Ui.Label("RoomMode", t);
 		info.text_Map = Ui.Label("RoomMap", t);
 		info.text_Capacity = Ui.Label("RoomCapacity", t);
 		return EngineHost.MakeAsset(item.gameObject);
+	}
+
+	// Lets a typed line pick a listed room: click Room:NAME.
+	sealed class RoomItemName : MonoBehaviour
+	{
+		void Start() { name = "Room:" + GetComponent<roomInfo>().m_Room.Name; }
 	}
 
 	// The character preview: each character's body with its three weapons, and the zombie.
@@ -163,10 +170,12 @@ public static class IntroScene
 		shop.CoinText = Ui.Label("CoinText", p);
 		shop.levelText = Ui.Label("ShopLevelText", p);
 		shop.levelSlider = Ui.Add<Slider>("LevelSlider", p);
+		shop.levelSlider.interactable = false;
 		shop.cashSprite = Ui.Placeholder();
 		shop.coinSprite = Ui.Placeholder();
 		Ui.Btn("MoreCashButton", p, shop.MoreCashButtonPressed);
-		Ui.Btn("ShopExitButton", p, ui.ExitShopButtonPressed);
+		// Leaving the shop saves the items chosen in it.
+		Ui.Btn("ShopExitButton", p, ui.ExitShopButtonPressed).onClick.AddListener(ui.SaveCurrentSelections);
 		ui.statText = Ui.Label("StatText", p);
 		ui.skillBonusText = Ui.Label("SkillBonusText", p);
 

@@ -30,7 +30,7 @@ public static class StartScene
 		Ui.Add<dmBadWordFilter>("dmBadWordFilter", root);
 
 		NetworkManagerCustom network = Ui.Add<NetworkManagerCustom>("NetworkManager", root);
-		network.playerPrefabs = new GameObject[0];
+		network.playerPrefabs = new[] { Prefabs.Tank };
 		network.fpsCounter = Ui.Add<CodeStage.AdvancedFPSCounter.AFPSCounter>("FPSCounter", root);
 		network.fpsCounter.enabled = false;
 

@@ -20,5 +20,7 @@ public class GameDataManager : MonoBehaviour {
 		cData = new GDECharacterListSchemaData (GDEItemKeys.CharacterListSchema_characterList);
 		wData = new GDEWeaponRootData (GDEItemKeys.WeaponRoot_WeaponRoot);
 		zData = new GDECharacterListSchemaData (GDEItemKeys.CharacterListSchema_zombieList);
+		if (cData.characterList != null)
+			Debug.Log ("Status: game data loaded: " + cData.characterList.Count + " characters, " + zData.characterList.Count + " zombies, " + wData.rifle.Count + " rifles, " + wData.pistol.Count + " pistols, " + wData.sniper.Count + " snipers");
 	}
 }

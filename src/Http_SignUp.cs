@@ -22,13 +22,14 @@ public class Http_SignUp : HttpBase
 
     protected override void ReceiveData( Dictionary<string, object> _data )
     {
-        // result : 0 가입 완료 (login_order 를 받는다. 화면은 UIMain.SetNickName 이 바꾼다.)
+        // result : 0 가입 완료 (login_order 를 받는다. 창은 UIMain.SetNickName 이 바꾼다.)
         //          그 외 가입 거절
         int result = HttpMgr.GetConvertInt( _data, "result" );
 
         if ( result == 0 )
         {
             dmAccountDataManager.instance.loginOrder = HttpMgr.GetConvertInt( _data, "login_order" );
+            UIMain.GetInstance().SetTitleNickName();
         }
         else
         {

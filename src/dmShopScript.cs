@@ -106,6 +106,7 @@ public class dmShopScript : MonoBehaviour {
 		UpdateAllItemButtonState ();
 		UpdateUI ();
 		TanksMP.UIMain.GetInstance ().characterManager.UpdateCharacterFromMenu (relatedCharForThisTab[currTab]);
+		SetAllIslocked (true);
 		LoadShopStateFromJson (dmAccountDataManager.instance.shopJson);
 		UpdateAccountCharacterLockState ();
 	}

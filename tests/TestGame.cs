@@ -45,6 +45,22 @@ public static class TestGame
 		return sb.ToString();
 	}
 
+	// A fresh start signed in through Google and the game server (a new account picks a nickname), so the
+	// login is current; returns the nickname.
+	public static string SignIn(string account = null, string nick = null)
+	{
+		string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+		GooglePlayConnection.DeviceAccount = account ?? "player." + tag + "@test";
+		Start();
+		Run("touch", "click GoogleButton");
+		if (Find("NicknamePanel") != null)
+			Run("type NicknameInput " + (nick ?? "n" + tag), "click NicknameOkButton");
+		Xunit.Assert.True(EngineHost.RunUntil(() => TanksMP.UIMain.GetInstance().mainPanel.activeSelf && dmAccountDataManager.instance.loginOrder != 0));
+		return dmAccountDataManager.instance.nickname;
+	}
+
+	public static string Message => Find<UnityEngine.UI.Text>("MessageText")?.text;
+
 	public static string Screen => Host.Show();
 
 	public static GameObject Find(string name) => Ui.Find(name);

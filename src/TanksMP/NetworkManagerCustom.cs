@@ -424,6 +424,7 @@ namespace TanksMP
         {
             Debug.Log("OnPhotonJoinRoomFailed");
             UIMain.GetInstance().loadingWindow.SetActive(false);
+            UIMain.GetInstance().StopCountTimeout();
 
             if ((short)codeAndMsg[0] == ErrorCode.GameFull) // 방이 득찼다.
             {

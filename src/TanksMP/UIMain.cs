@@ -507,7 +507,7 @@ public class UIMain : MonoBehaviour
 		string pwdInput = _input.text;
 		password_panel.SetActive(false);
 
-        PhotonNetwork.playerName = PlayerPrefs.GetString("TM_playerName");
+        PhotonNetwork.playerName = dmAccountDataManager.instance.nickname;
         Toggle selectedToggle = roomItem_Container.transform.GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
         if (_input.text == selectedToggle.GetComponent<roomInfo>().password)
         {

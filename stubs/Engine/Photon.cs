@@ -428,13 +428,18 @@ public static class PhotonHost
 		return client.room != null && client.room.name == name;
 	}
 
-	public static void Leave(PhotonPlayer client) { ActAs(client, () => PhotonNetwork.LeaveRoom()); }
+	public static bool Leave(PhotonPlayer client) { bool left = false; ActAs(client, () => left = PhotonNetwork.LeaveRoom()); return left; }
+
+	// The other player of that nickname, added when there is none yet.
+	public static PhotonPlayer Client(string nickName) { return clients.FirstOrDefault(c => c != local && c.NickName == nickName) ?? AddClient(nickName); }
 
 	public static void Chat(string sender, string channel, string message) { ExitGames.Client.Photon.Chat.ChatClient.Publish(sender, channel, message); }
 
 	public static void Reset()
 	{
-		Unreachable = Unanswered = listPosted = false;
+		// GAME_PHOTON_UNREACHABLE=1 starts with the service out of reach.
+		Unreachable = Environment.GetEnvironmentVariable("GAME_PHOTON_UNREACHABLE") == "1";
+		Unanswered = listPosted = false;
 		holdScene = -1;
 		local = new PhotonPlayer();
 		acting = null;

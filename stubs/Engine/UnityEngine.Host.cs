@@ -76,6 +76,8 @@ namespace UnityEngine
 		public static void Frame(float deltaTime)
 		{
 			if (QuitRequested) return;
+			// A load asked for between frames (a typed line) is done before this frame's updates.
+			if (sceneToLoad != null) LoadNow();
 			WWW.WaitPending(10f);
 			(keys, nextKeys) = (nextKeys, keys);
 			nextKeys.Clear();

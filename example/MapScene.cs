@@ -1,0 +1,314 @@
+using TanksMP;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The map scenes (build indices 1 and 2 = the room's MapNumber): GameManager with teams, spawn points and the exit
+// panel, UIGame with the HUD, dashboard and panels it switches, the camera, the minimap, kill feed and room chat.
+public static class MapScene
+{
+	public static void Register()
+	{
+		EngineHost.RegisterScene(1, "Map1", Build);
+		EngineHost.RegisterScene(2, "Map2", Build);
+		Prefabs.Register();
+	}
+
+	public static void Build()
+	{
+		GameManager gm = Ui.Obj("GameManager").AddComponent<GameManager>();
+		gm.enable_auto_change_scene = true;
+		gm.worldMaterial = new[] { Mat("Ground", Color.white), Mat("Buildings", Color.white) };
+		gm.teams = new[] { new Team { name = "Blue", material = Mat("Blue", dmHexColors.GetColor(dmColor.blue)) }, new Team { name = "Red", material = Mat("Red", dmHexColors.GetColor(dmColor.red)) } };
+		gm.spawnPositionParent = Ui.Obj("SpawnPoints");
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject spawn = Ui.Obj("Spawn" + i, gm.spawnPositionParent.transform);
+			spawn.transform.position = new Vector3(i % 2 == 0 ? -20 : 20, 0, i < 2 ? -20 : 20);
+			spawn.AddComponent<BoxCollider>().size = new Vector3(6, 1, 6);
+		}
+		gm.FOWManager = Ui.Add<FogOfWarManager>("FogOfWar", null);
+
+		Camera();
+		Transform canvas = Ui.Obj("Canvas").transform;
+		UIGame ui = gm.ui = canvas.gameObject.AddComponent<UIGame>();
+		gm.exitGamePanel = Ui.Obj("ExitGamePanel", canvas, false);
+		Ui.Label("ExitText", gm.exitGamePanel.transform, "게임을 나가시겠습니까?");
+		Ui.Btn("ExitYesButton", gm.exitGamePanel.transform, gm.leaveRoom);
+		Ui.Btn("ExitNoButton", gm.exitGamePanel.transform, () => gm.exitGamePanel.SetActive(false));
+		Hud(ui, canvas);
+		Controls(ui, canvas);
+		TeamSelect(ui, canvas);
+		Dashboard(ui, canvas);
+		Panels(ui, canvas);
+		Minimap(ui, canvas);
+
+		Ui.Add<dmKillTextScript>("KillFeed", canvas).killText = Ui.Label("KillFeedText", canvas);
+		Chat(canvas);
+		Ui.Add<dmGameConsoleScript>("GameConsole", null).fog = gm.FOWManager;
+	}
+
+	// Typed line `join NICK [TEAM]`, once the other player is in the room: the others' games greet it (each redraws
+	// its own scoreboard row, as OnPhotonPlayerConnected does); with a team it picks it with the calls its game makes
+	// (TeamButtonPusshed), then brings its tank as AddPlayer does and sets its health as its tank's Awake does.
+	public static string Joined(PhotonPlayer client, string teamName)
+	{
+		int team = teamName == null ? -1 : System.Array.IndexOf(new[] { "blue", "red" }, teamName.ToLowerInvariant());
+		if (teamName != null && team < 0)
+			return "team is blue or red";
+		if (GameManager.GetInstance() == null)
+			return teamName == null ? "" : "no match is open";
+		EngineHost.Run(0.1f);
+		Others(client, () => NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player));
+		if (team < 0)
+			return "";
+		string error = null;
+		PhotonHost.ActAs(client, () =>
+		{
+			Room room = PhotonNetwork.room;
+			if (room.GetSize()[team] >= 5)
+			{
+				error = teamName + " team is full";
+				return;
+			}
+			room.AddSize(team, 1);
+			PhotonNetwork.player.SetTeam(team);
+			PhotonNetwork.player.SetOrder(room.GetSize()[team]);
+			NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player);
+		});
+		if (error != null)
+			return error;
+		EngineHost.Run(0.5f);
+		PhotonHost.ActAs(client, () =>
+		{
+			GameObject tank = PhotonNetwork.Instantiate("Prefabs/" + NetworkManagerCustom.GetInstance().playerPrefabs[0].name, GameManager.GetInstance().GetSpawnPosition(team), Quaternion.identity, 0);
+			tank.name = tank.name + "_" + PhotonNetwork.player.ID;
+			Player p = tank.GetComponent<Player>();
+			p.GetView().SetHealth(p.maxHealth);
+			p.GetView().SetHasInstantiate(true);
+			NetworkManagerCustom.GetInstance().PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
+		});
+		return "";
+	}
+
+	// Runs an action as each other simulated player that has a tank, but the one named.
+	static void Others(PhotonPlayer but, System.Action action)
+	{
+		foreach (Player p in Object.FindObjectsOfType<Player>())
+			if (p.GetView().owner != but && p.GetView().owner != PhotonHost.Local)
+				PhotonHost.ActAs(p.GetView().owner, action);
+	}
+
+	// After `leave NICK`: the other players' games, told that one left, move their own rows up as
+	// NetworkManagerCustom._roomUpdateProgress does on each device.
+	public static string Reorder(PhotonPlayer gone)
+	{
+		int team = gone.GetActualTeam(), order = gone.GetOrder();
+		EngineHost.Run(0.2f);
+		if (team >= 0 && GameManager.GetInstance() != null)
+			Others(gone, () =>
+			{
+				NetworkManagerCustom.GetInstance().reOrdering(team, order);
+				NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player);
+			});
+		return "";
+	}
+
+	// Typed line `send OBJECT METHOD [OBJECT]`: an engine event (a trigger contact with the other object's collider, an
+	// animation event) on the device that runs the object: its PhotonView's owner.
+	public static string Send(string target, string method, string other)
+	{
+		GameObject go = Ui.Find(target);
+		if (go == null)
+			return "no active object " + target;
+		Collider col = null;
+		if (other != null && (col = Ui.Find<Collider>(other)) == null)
+			return "no active collider " + other;
+		PhotonView view = go.GetComponent<PhotonView>();
+		PhotonHost.ActAs(view != null && view.owner != null ? view.owner : PhotonHost.Local, () => go.SendMessage(method, col));
+		return "";
+	}
+
+	// Typed lines `stick X Y` (the joystick held at that direction), `press NAME`, `release NAME` (a button or the stick).
+	public static string Stick(string[] args)
+	{
+		ETCJoystick stick = Object.FindObjectOfType<ETCJoystick>();
+		float x, y;
+		if (args.Length != 2 || !float.TryParse(args[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
+			|| !float.TryParse(args[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
+			return "usage: stick X Y";
+		if (stick == null || !stick.visible)
+			return "no joystick shown";
+		stick.Move(new Vector2(x, y));
+		return "";
+	}
+
+	public static string Touch(bool press, string name)
+	{
+		GameObject go = Ui.Find(name);
+		if (go != null && go.GetComponent<ETCButton>() is ETCButton b && b.visible)
+		{
+			if (press) b.Press(); else b.Release();
+		}
+		else if (!press && go != null && go.GetComponent<ETCJoystick>() is ETCJoystick j)
+			j.Release();
+		else
+			return "no touch button " + name;
+		return "";
+	}
+
+	static Material Mat(string name, Color color)
+	{
+		Material m = new Material(Shader.Find("Mobile/Diffuse")) { name = name };
+		m.color = color;
+		return m;
+	}
+
+	// The main camera follows the local tank; with no target it tours the camera spots.
+	static void Camera()
+	{
+		GameObject cam = Ui.Obj("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		FollowTarget follow = cam.AddComponent<FollowTarget>();
+		follow.respawnMask = 1 << 9;
+		Ui.Add<AudioListener>("AudioListener", cam.transform);
+		follow.cameraSpotsParent = Ui.Obj("CameraSpots").transform;
+		for (int i = 0; i < 3; i++)
+		{
+			Transform spot = Ui.Obj("CameraSpot" + i, follow.cameraSpotsParent).transform;
+			spot.position = new Vector3(i * 15 - 15, 20, -25);
+			spot.rotation = Quaternion.Euler(45, 0, 0);
+		}
+	}
+
+	static Text Animated(string name, Transform parent, string text = "")
+	{
+		Text t = Ui.Label(name, parent, text);
+		t.gameObject.AddComponent<Animator>();
+		return t;
+	}
+
+	static void Hud(UIGame ui, Transform canvas)
+	{
+		ui.scorePanel = Ui.Obj("ScorePanel", canvas, false);
+		string[] teams = { "Blue", "Red" };
+		ui.teamSize = Ui.Array(2, i => { Slider s = Ui.Add<Slider>(teams[i] + "TeamSize", ui.scorePanel.transform); s.maxValue = 5; return s; });
+		ui.teamScore = Ui.Array(2, i => Animated(teams[i] + "TeamScore", ui.scorePanel.transform, "0"));
+		ui.timeText = Ui.Label("TimeText", canvas);
+		ui.roundTimeText = Ui.Label("RoundTimeText", canvas);
+		ui.startTimeText = Animated("StartTimeText", canvas);
+		ui.startGameText = Ui.Label("StartGameText", canvas);
+		ui.roundWinnerText = Ui.Label("RoundWinnerText", canvas);
+		ui.killMessage = Ui.Label("KillMessage", canvas);
+		ui.energyBar = Ui.Add<EnergyBar>("UltimateGauge", canvas);
+		ui.teamColor = new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) };
+		ui.characterIcon = Ui.Array(3, i => Ui.Placeholder());
+	}
+
+	// The EasyTouch joystick and the attack and skill buttons, each with its cooldown slider and dark cover.
+	static void Controls(UIGame ui, Transform canvas)
+	{
+		ui.EasyTouchCanvas = Ui.Obj("EasyTouchCanvas", canvas, false);
+		Transform p = ui.EasyTouchCanvas.transform;
+		ui.joystick = new[] { Ui.Add<ETCJoystick>("Joystick", p) };
+		string[] names = { "AttackButton", "SkillButton1", "SkillButton2", "SkillButton3" };
+		ui.btns = Ui.Array(4, i =>
+		{
+			ETCButton b = Ui.Add<ETCButton>(names[i], p);
+			b.gameObject.AddComponent<Image>();
+			return new ButtonController { btn = b, cooltime_slider = Ui.Add<Slider>("Cooltime", b.transform), btnDisableBlack = Ui.Img("DisableBlack", b.transform) };
+		});
+		foreach (ButtonController b in ui.btns)
+			b.cooltime_slider.maxValue = 100;
+	}
+
+	// Team choice: the two buttons and each team's five places with the character picture and name.
+	static void TeamSelect(UIGame ui, Transform canvas)
+	{
+		ui.teamSelectPanel = Ui.Obj("TeamSelectPanel", canvas);
+		Transform p = ui.teamSelectPanel.transform;
+		ui.teamSelectButton = new[] { Ui.Btn("BlueTeamButton", p), Ui.Btn("RedTeamButton", p) };
+		ui.teamCharacterImage = new Image[10];
+		ui.teamNameText = new Text[10];
+		for (int t = 0; t < 2; t++)
+		{
+			Transform team = Ui.Obj(t == 0 ? "BlueTeam" : "RedTeam", p).transform;
+			for (int r = 0; r < 5; r++)
+			{
+				Transform slot = Ui.Obj("Slot" + (r + 1), team).transform;
+				ui.teamCharacterImage[t * 5 + r] = Ui.Img("CharacterImage", slot);
+				ui.teamNameText[t * 5 + r] = Ui.Label("NameText", slot);
+			}
+		}
+	}
+
+	// The scoreboard: per team a header (child 0) and five rows of rank, name, kill, death, assist, nation, ping.
+	static void Dashboard(UIGame ui, Transform canvas)
+	{
+		ui.dashboard = Ui.Obj("Dashboard", canvas);
+		ui.dashboardFade = ui.dashboard.AddComponent<Image>();
+		ui.teamResultImage = new Image[2];
+		ui.teamResultImageSprite = new[] { Ui.Placeholder(), Ui.Placeholder() };
+		ui.DashBoardTeam = Ui.Array(2, t =>
+		{
+			GameObject team = Ui.Obj(t == 0 ? "BlueBoard" : "RedBoard", ui.dashboard.transform);
+			ui.teamResultImage[t] = Ui.Img("ResultImage", Ui.Obj("Header", team.transform).transform);
+			for (int r = 1; r <= 5; r++)
+			{
+				Transform row = Ui.Obj("Row" + r, team.transform).transform;
+				Ui.Img("Rank", row);
+				foreach (string c in new[] { "Name", "Kill", "Death", "Assist" })
+					Ui.Label(c, row);
+				Ui.Img("Nation", row);
+				Ui.Label("Ping", row);
+			}
+			return team;
+		});
+		ui.dashboardSwitchButton = Ui.Btn("DashboardButton", canvas, () => ui.dashboard.SetActive(!ui.dashboard.activeSelf), false).gameObject;
+	}
+
+	// Death and respawn (with the character choice), game result and game over, loading.
+	static void Panels(UIGame ui, Transform canvas)
+	{
+		ui.respawningPanel = Ui.Obj("RespawnPanel", canvas, false);
+		Transform p = ui.respawningPanel.transform;
+		ui.deathText = Ui.Label("DeathText", p);
+		ui.spawnDelayText = Ui.Label("SpawnDelayText", p);
+		Ui.Btn("InstantReviveButton", p, ui.InstanlyReviveButtonPressed);
+		RespawnScript respawn = ui.respawningPanel.AddComponent<RespawnScript>();
+		respawn.buttonContainer = Ui.Obj("CharacterButtons", p).transform;
+		respawn.CharacterButtons = Ui.Array(3, i => Ui.Btn("Button" + i, respawn.buttonContainer, () => respawn.CharacterSelectButtonPressed(i)));
+
+		ui.gameResultPanel = Ui.Obj("GameResultPanel", canvas);
+		ui.gameOverText = Ui.Label("GameOverText", ui.gameResultPanel.transform);
+		ui.ResultText = Ui.Label("ResultText", ui.gameResultPanel.transform);
+		ui.gameOverMenu = Ui.Obj("GameOverMenu", canvas, false);
+		Ui.Btn("GameOverExitButton", ui.gameOverMenu.transform, () => GameManager.GetInstance().leaveRoom());
+		ui.loadingPanel = Ui.Obj("LoadingPanel", canvas, false);
+	}
+
+	static void Minimap(UIGame ui, Transform canvas)
+	{
+		dmMinimapScript map = Ui.Add<dmMinimapScript>("Minimap", canvas);
+		map.minimap = Ui.Img("MinimapImage", map.transform);
+		map.minimap.rectTransform.sizeDelta = new Vector2(400, 400);
+		map.actualMapWidth = map.actualMapHeight = 100;
+		map.teamColor = new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) };
+		map.point_Inst = EngineHost.MakeAsset(Ui.Img("Point", null).gameObject).GetComponent<RectTransform>();
+		map.myPoint_Inst = EngineHost.MakeAsset(Ui.Img("MyPoint", null).gameObject).GetComponent<RectTransform>();
+		ui.minimapScript = map;
+	}
+
+	// The room chat: a scene PhotonView, the input field (opened by the chat button) and the text.
+	static void Chat(Transform canvas)
+	{
+		UGuiRoomChat chat = Ui.Add<UGuiRoomChat>("RoomChat", canvas);
+		chat.GetComponent<PhotonView>().viewID = 1;
+		chat.maxLine = 8;
+		chat.textUi = Ui.Label("RoomChatText", chat.transform);
+		chat.inputfield = Ui.Field("RoomChatInput", chat.transform);
+		chat.inputfield.onEndEdit.AddListener(s => chat.OnEndEdited());
+		chat.inputfield.gameObject.SetActive(false);
+		Ui.Btn("ChatButton", chat.transform, chat.ChatStartButtonPressed);
+	}
+}

@@ -55,22 +55,40 @@ public static class IntroScene
 		Transform p = ui.mainPanel.transform;
 		ui.nickNameText = Ui.Label("NicknameText", p);
 		ui.LevelText = Ui.Label("LevelText", p);
-		Ui.Btn("CreateRoomButton", p, () => ui.ChangeWindow(Windows.CreateRoom));
-		Ui.Btn("FindRoomButton", p, () => ui.ChangeWindow(Windows.FindRoom));
+		Shaking("CreateRoomButton", p, () => ui.ChangeWindow(Windows.CreateRoom));
+		Shaking("FindRoomButton", p, () => ui.ChangeWindow(Windows.FindRoom));
 		Ui.Btn("QuickPlayButton", p, ui.QuickPlaysButtonPressed);
-		Ui.Btn("ShopButton", p, () => ui.ChangeWindow(Windows.Shop));
-		Ui.Btn("SettingButton", p, () => ui.ChangeWindow(Windows.Setting));
+		Shaking("ShopButton", p, () => ui.ChangeWindow(Windows.Shop));
+		Shaking("SettingButton", p, () => ui.ChangeWindow(Windows.Setting));
 		Ui.Btn("LogoutButton", p, ui.Logout);
 		Ui.Btn("RateButton", p, ui.RateApp);
 		Ui.Btn("ExitButton", p, ui.ExitGame);
 		ui.chatPanel = Ui.Obj("ChatPanel", p);
 		ui.menuChatText = Ui.Label("MenuChatText", ui.chatPanel.transform);
+		// Escape in the main menu ends the process, as its exit button does.
+		ui.mainPanel.AddComponent<exitGameScript>();
+	}
+
+	// A menu button that shakes first (MyButtonScript), then runs its action.
+	static void Shaking(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+	{
+		MyButtonScript b = Ui.Btn(name, parent).gameObject.AddComponent<MyButtonScript>();
+		b.OnClick = new UnityEngine.Events.UnityEvent();
+		b.OnClick.AddListener(onClick);
+		b.duration = 0.3f;
+		b.strength = 0.2f;
+		b.vibrato = 10;
+		b.randomness = 90;
 	}
 
 	static void Setting(UIMain ui, Transform canvas)
 	{
 		ui.settingPanel = Ui.Obj("SettingPanel", canvas, false);
 		ui.musicToggle = Ui.Tog("MusicToggle", ui.settingPanel.transform, true, ui.OnMusicChanged);
+		ui.musicToggle.targetGraphic = ui.musicToggle.gameObject.AddComponent<Image>();
+		toggle_image icon = Ui.Add<CanvasGroup>("MusicIcon", ui.musicToggle.transform).gameObject.AddComponent<toggle_image>();
+		icon.targetToggle = ui.musicToggle;
+		icon.isOnlyAlphaChange = true;
 		Ui.Btn("SettingBackButton", ui.settingPanel.transform, () => ui.ChangeWindow(Windows.Main));
 	}
 
@@ -188,6 +206,11 @@ public static class IntroScene
 			int tab = r;
 			shop.itemTabToggles[r] = Ui.Tog(tabs[r], tabGroup.transform, r == 0, on => { if (on) shop.TabChanged(tab); });
 			shop.itemTabToggles[r].group = tabGroup;
+			// The tab's image takes the selected sprite while it is on.
+			shop.itemTabToggles[r].targetGraphic = shop.itemTabToggles[r].gameObject.AddComponent<Image>();
+			dmShopToggleMain back = Ui.Img("TabBackground", shop.itemTabToggles[r].transform).gameObject.AddComponent<dmShopToggleMain>();
+			back.targetToggle = shop.itemTabToggles[r];
+			back.selectedSprite = Ui.Placeholder();
 			Transform content = Ui.Obj("Content", Ui.Obj("Viewport", Ui.Obj(tabs[r] + "Page", shop.shopItemContainer.transform, r == 0).transform).transform).transform;
 			for (int c = 0; c < 3; c++)
 				ShopButton(content, shopItems[r * 3 + c]);
@@ -224,6 +247,30 @@ public static class IntroScene
 			shop.moreCoinPanel_cashSprite[i] = Ui.Placeholder();
 		}
 		Ui.Btn("MoreCashCancelButton", shop.moreCoinPanel.transform, shop.CancelButtonPressed);
+		TankProducts(p);
+	}
+
+	// The tank products (one toggle group): a free one and two to buy, each with its buy button, sold mark, select
+	// toggle and selected mark.
+	static void TankProducts(Transform shopPanel)
+	{
+		ToggleGroup group = Ui.Obj("TankProducts", shopPanel).AddComponent<ToggleGroup>();
+		for (int i = 0; i < 3; i++)
+		{
+			Transform t = Ui.Obj("Tank" + i, group.transform).transform;
+			IAPProduct product = t.gameObject.AddComponent<IAPProduct>();
+			product.id = "tank" + i;
+			product.value = i;
+			product.buyable = i > 0;
+			product.buyButton = Ui.Btn("BuyTank" + i, t, product.Purchase).gameObject;
+			product.sold = Ui.Label("SoldTank" + i, t, "보유 중").gameObject;
+			product.sold.SetActive(false);
+			Toggle select = Ui.Tog("SelectTank" + i, t, false, on => { if (on) product.IsSelected(true); });
+			select.group = group;
+			product.selectButton = select.gameObject;
+			product.selected = Ui.Label("SelectedTank" + i, t, "선택됨").gameObject;
+			product.selected.SetActive(false);
+		}
 	}
 
 	// One shop item button with the children and fields dmShopButtonScript uses.

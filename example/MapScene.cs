@@ -27,6 +27,7 @@ public static class MapScene
 			spawn.AddComponent<BoxCollider>().size = new Vector3(6, 1, 6);
 		}
 		gm.FOWManager = Ui.Add<FogOfWarManager>("FogOfWar", null);
+		PowerUps();
 
 		Camera();
 		Transform canvas = Ui.Obj("Canvas").transform;
@@ -45,6 +46,7 @@ public static class MapScene
 		Ui.Add<dmKillTextScript>("KillFeed", canvas).killText = Ui.Label("KillFeedText", canvas);
 		Chat(canvas);
 		Ui.Add<dmGameConsoleScript>("GameConsole", null).fog = gm.FOWManager;
+		Extras(canvas);
 	}
 
 	// Typed line `join NICK [TEAM]`, once the other player is in the room: the others' games greet it (each redraws
@@ -82,12 +84,100 @@ public static class MapScene
 		{
 			GameObject tank = PhotonNetwork.Instantiate("Prefabs/" + NetworkManagerCustom.GetInstance().playerPrefabs[0].name, GameManager.GetInstance().GetSpawnPosition(team), Quaternion.identity, 0);
 			tank.name = tank.name + "_" + PhotonNetwork.player.ID;
+			tank.AddComponent<OtherDevice>();
 			Player p = tank.GetComponent<Player>();
 			p.GetView().SetHealth(p.maxHealth);
 			p.GetView().SetHasInstantiate(true);
 			NetworkManagerCustom.GetInstance().PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
 		});
 		return "";
+	}
+
+	// On another player's tank: what that player's own device does with it where the others see it. It answers the
+	// round reset (its player turns human again, its tank resets), sets its health and, in the zombie mode, its
+	// revealer's faction and range whenever its values reset, and brings it back after the respawn time.
+	sealed class OtherDevice : MonoBehaviour
+	{
+		Player p;
+
+		void Awake()
+		{
+			p = GetComponent<Player>();
+			PhotonNetwork.OnEventCall += OnEvent;
+		}
+
+		void OnDestroy()
+		{
+			PhotonNetwork.OnEventCall -= OnEvent;
+		}
+
+		void OnEvent(byte code, object content, int sender)
+		{
+			if (code == (byte)RaiseEventCode.ResetZombieModeRound)
+				PhotonHost.ActAs(p.GetView().owner, () =>
+				{
+					p.GetView().SetIsZombie(false);
+					p.GetView().RPC("RPC_ZombieModeReset", PhotonTargets.AllViaServer);
+				});
+		}
+
+		[PunRPC] void RPC_ResetCharValues() { Restore(); }
+		[PunRPC] void RPC_ZombieModeReset() { Restore(); }
+		[PunRPC] void RespawnCharacter() { Restore(); }
+		[PunRPC] void RpcRespawn() { Invoke("Respawn", GameManager.GetInstance().respawnTime); }
+
+		void Respawn()
+		{
+			PhotonHost.ActAs(p.GetView().owner, () => p.GetView().RPC("RespawnCharacter", PhotonTargets.All));
+		}
+
+		void Restore()
+		{
+			PhotonHost.ActAs(p.GetView().owner, () =>
+			{
+				p.GetView().SetHealth(p.maxHealth);
+				if (p.GetMode() == GameMode.Zombie)
+					p.GetView().RPC("SetViewFactionAndVisionRange", PhotonTargets.All, p.GetView().GetIsZombie() ? 1 : 0, (float)p.attackRange);
+			});
+		}
+	}
+
+	// The health, shield and bullet power-ups, each held by its spawner (a scene view for the master's "Destroy").
+	static void PowerUps()
+	{
+		Transform parent = Ui.Obj("PowerUps").transform;
+		Spawner<PowerupHealth>("Health", parent, new Vector3(0, 0, 10), 11);
+		Spawner<PowerupShield>("Shield", parent, new Vector3(-10, 0, 0), 12);
+		Spawner<PowerupBullet>("Bullet", parent, new Vector3(10, 0, 0), 13);
+	}
+
+	static void Spawner<T>(string name, Transform parent, Vector3 position, int viewId) where T : Powerup
+	{
+		GameObject go = Ui.Obj(name + "Spawner", parent);
+		go.transform.position = position;
+		go.AddComponent<PhotonView>().viewID = viewId;
+		GameObject item = Ui.Obj(name + "Powerup");
+		item.AddComponent<SphereCollider>().isTrigger = true;
+		Ui.Obj(name + "Model", item.transform);
+		item.AddComponent<T>().useClip = Ui.Clip(name + "Pickup", 0.5f);
+		go.AddComponent<ObjectSpawner>().prefab = EngineHost.MakeAsset(item);
+	}
+
+	// The match's frame rate and screen kept on, the game's FPS counter (off until the console turns it on), and a
+	// flare: an effect activated at start whose light flickers, gone after its time.
+	static void Extras(Transform canvas)
+	{
+		GameObject options = Ui.Obj("MatchOptions");
+		options.AddComponent<SetFrameScript>().frame = 60;
+		options.AddComponent<SetLcdNotTurnoff>();
+		Text fps = Ui.Label("FpsText", canvas);
+		fps.gameObject.AddComponent<dmFPSCounter>().fpsText = fps;
+		fps.GetComponent<dmFPSCounter>().enabled = false;
+		GameObject flare = Ui.Obj("Flare");
+		flare.AddComponent<WFX_LightFlicker>();
+		flare.AddComponent<DestorySelf>().dtime = 3;
+		flare.AddComponent<XffectComponent>();
+		flare.AddComponent<JustActivateThis_Xffect>();
 	}
 
 	// Runs an action as each other simulated player that has a tank, but the one named.
@@ -172,6 +262,9 @@ public static class MapScene
 		FollowTarget follow = cam.AddComponent<FollowTarget>();
 		follow.respawnMask = 1 << 9;
 		Ui.Add<AudioListener>("AudioListener", cam.transform);
+		DynamicDOF dof = cam.AddComponent<DynamicDOF>();
+		dof.origin = cam.transform;
+		dof.target = Ui.Obj("FocusPoint");
 		follow.cameraSpotsParent = Ui.Obj("CameraSpots").transform;
 		for (int i = 0; i < 3; i++)
 		{

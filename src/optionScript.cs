@@ -46,6 +46,7 @@ public class optionScript : MonoBehaviour {
                 DebugConsole.Instance.HidePopups();
 
             }
+            consoleState = !consoleState;
             
         }
 

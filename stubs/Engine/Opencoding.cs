@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 
 namespace Opencoding.Console
@@ -56,7 +55,8 @@ namespace Opencoding.CommandHandlerSystem
 		// the rest of the line). Returns whether a handler ran; every failure is reported through Debug.Log.
 		public static bool Execute(string line)
 		{
-			List<string> words = Split(line);
+			List<int> starts = new List<int>();
+			List<string> words = Split(line ?? "", starts);
 			if (words.Count == 0) return false;
 			string name = words[0];
 			words.RemoveAt(0);
@@ -77,7 +77,7 @@ namespace Opencoding.CommandHandlerSystem
 					return false;
 				}
 				int last = method.GetParameters().Length - 1;
-				words[last] = string.Join(" ", words.GetRange(last, words.Count - last));
+				words[last] = line.Substring(starts[last + 1]).Trim();
 				words.RemoveRange(last + 1, words.Count - last - 1);
 			}
 			ParameterInfo[] ps = method.GetParameters();
@@ -107,22 +107,28 @@ namespace Opencoding.CommandHandlerSystem
 			return m.Name + string.Concat(Array.ConvertAll(m.GetParameters(), p => " <" + p.ParameterType.Name + " " + p.Name + ">"));
 		}
 
-		static List<string> Split(string line)
+		// Words split at spaces; a word that starts with a quote runs to the closing quote (quotes inside a word, as in
+		// JSON, are kept). starts holds where each word begins in the line.
+		static List<string> Split(string line, List<int> starts)
 		{
 			List<string> words = new List<string>();
-			StringBuilder word = null;
-			bool quoted = false;
-			foreach (char c in line ?? "")
+			int i = 0;
+			while (i < line.Length)
 			{
-				if (c == '"') { quoted = !quoted; word = word ?? new StringBuilder(); }
-				else if (char.IsWhiteSpace(c) && !quoted)
+				if (char.IsWhiteSpace(line[i])) { i++; continue; }
+				starts.Add(i);
+				if (line[i] == '"')
 				{
-					if (word != null) words.Add(word.ToString());
-					word = null;
+					int end = line.IndexOf('"', i + 1);
+					if (end < 0) end = line.Length;
+					words.Add(line.Substring(i + 1, end - i - 1));
+					i = end + 1;
+					continue;
 				}
-				else (word = word ?? new StringBuilder()).Append(c);
+				int s = i;
+				while (i < line.Length && !char.IsWhiteSpace(line[i])) i++;
+				words.Add(line.Substring(s, i - s));
 			}
-			if (word != null) words.Add(word.ToString());
 			return words;
 		}
 

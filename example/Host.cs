@@ -76,9 +76,9 @@ public static class Host
 			case "quit": EngineHost.Quit(); return "";
 			case "other": return args.Length >= 2 ? Other(args[0], args[1], args.Length > 2 ? args[2] : null) : "usage: other NICK ROOM [PASSWORD]";
 			case "join": return args.Length < 1 ? "usage: join NICK [TEAM]" : !PhotonHost.Join(PhotonHost.Client(args[0])) ? args[0] + " could not join" : MapScene.Joined(PhotonHost.Client(args[0]), args.Length > 1 ? args[1] : null);
-			case "send": return args.Length >= 2 ? MapScene.Send(args[0], args[1], args.Length > 2 ? args[2] : null) : "usage: send OBJECT METHOD [OBJECT]";
-			case "stick": return MapScene.Stick(args);
-			case "press": case "release": return MapScene.Touch(words[0] == "press", rest);
+			case "send": return args.Length >= 2 ? Send(args[0], args[1], args.Length > 2 ? args[2] : null) : "usage: send OBJECT METHOD [OBJECT]";
+			case "stick": return Stick(args);
+			case "press": case "release": return Touch(words[0] == "press", rest);
 			case "leave": return args.Length < 1 ? "usage: leave NICK" : PhotonHost.Leave(PhotonHost.Client(args[0])) ? MapScene.Reorder(PhotonHost.Client(args[0])) : args[0] + " is in no room";
 			default: return "unknown line: " + line;
 		}
@@ -129,6 +129,48 @@ public static class Host
 			s.value = float.Parse(value, CultureInfo.InvariantCulture);
 		else
 			return "no active dropdown or slider " + name;
+		return "";
+	}
+
+	// `send OBJECT METHOD [OBJECT]`: an engine event (a trigger contact with the other object's collider, an animation
+	// event) on the device that runs the object: its PhotonView's owner.
+	static string Send(string target, string method, string other)
+	{
+		GameObject go = Ui.Find(target);
+		if (go == null)
+			return "no active object " + target;
+		Collider col = null;
+		if (other != null && (col = Ui.Find<Collider>(other)) == null)
+			return "no active collider " + other;
+		PhotonView view = go.GetComponent<PhotonView>();
+		PhotonHost.ActAs(view != null && view.owner != null ? view.owner : PhotonHost.Local, () => go.SendMessage(method, col));
+		return "";
+	}
+
+	// `stick X Y` (the joystick held at that direction), `press NAME`, `release NAME` (a touch button or the stick).
+	static string Stick(string[] args)
+	{
+		float x = 0, y = 0;
+		if (args.Length != 2 || !float.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) || !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+			return "usage: stick X Y";
+		ETCJoystick stick = UnityEngine.Object.FindObjectOfType<ETCJoystick>();
+		if (stick == null || !stick.visible)
+			return "no joystick shown";
+		stick.Move(new Vector2(x, y));
+		return "";
+	}
+
+	static string Touch(bool press, string name)
+	{
+		GameObject go = Ui.Find(name);
+		if (go != null && go.GetComponent<ETCButton>() is ETCButton b && b.visible)
+		{
+			if (press) b.Press(); else b.Release();
+		}
+		else if (!press && go != null && go.GetComponent<ETCJoystick>() is ETCJoystick j)
+			j.Release();
+		else
+			return "no touch button " + name;
 		return "";
 	}
 

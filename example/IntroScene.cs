@@ -24,7 +24,8 @@ public static class IntroScene
 		Setting(ui, canvas);
 		CreateRoom(ui, canvas);
 		FindRoom(ui, canvas);
-		Preview(ui, canvas);
+		ui.characterObject = Ui.Obj("CharacterPreview").transform;
+		ui.characterManager = Ui.Characters(ui.characterObject.gameObject);
 		Shop(ui, canvas);
 
 		ui.nickNamePanel = Ui.Obj("NicknamePanel", canvas, false);
@@ -143,22 +144,6 @@ public static class IntroScene
 	sealed class RoomItemName : MonoBehaviour
 	{
 		void Start() { name = "Room:" + GetComponent<roomInfo>().m_Room.Name; }
-	}
-
-	// The character preview: each character's body with its three weapons, and the zombie.
-	static void Preview(UIMain ui, Transform canvas)
-	{
-		ui.characterObject = Ui.Obj("CharacterPreview").transform;
-		dmCharacterManager manager = ui.characterObject.gameObject.AddComponent<dmCharacterManager>();
-		string[] names = { "Rifle", "Pistol", "Sniper" };
-		manager.characters = Ui.Array(3, c => new CharacterPreview
-		{
-			kindOfWeapon = c + 1,
-			body = Ui.Obj("Character_" + names[c], ui.characterObject, false),
-			weapons = Ui.Array(3, w => Ui.Obj(names[c] + "Weapon" + w, ui.characterObject, false)),
-		});
-		manager.zombies = new[] { Ui.Obj("Character_NormalZombie", ui.characterObject, false) };
-		ui.characterManager = manager;
 	}
 
 	static readonly ShopItemInfo[] shopItems =

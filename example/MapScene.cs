@@ -18,7 +18,7 @@ public static class MapScene
 		GameManager gm = Ui.Obj("GameManager").AddComponent<GameManager>();
 		gm.enable_auto_change_scene = true;
 		gm.worldMaterial = new[] { Mat("Ground", Color.white), Mat("Buildings", Color.white) };
-		gm.teams = new[] { new Team { name = "Blue", material = Mat("Blue", dmHexColors.GetColor(dmColor.blue)) }, new Team { name = "Red", material = Mat("Red", dmHexColors.GetColor(dmColor.red)) } };
+		gm.teams = new[] { new Team { name = "Blue", material = Mat("Blue", TeamColors[0]) }, new Team { name = "Red", material = Mat("Red", TeamColors[1]) } };
 		gm.spawnPositionParent = Ui.Obj("SpawnPoints");
 		for (int i = 0; i < 4; i++)
 		{
@@ -35,7 +35,6 @@ public static class MapScene
 		gm.exitGamePanel = Ui.Obj("ExitGamePanel", canvas, false);
 		Ui.Label("ExitText", gm.exitGamePanel.transform, "게임을 나가시겠습니까?");
 		Ui.Btn("ExitYesButton", gm.exitGamePanel.transform, gm.leaveRoom);
-		Ui.Btn("ExitNoButton", gm.exitGamePanel.transform, () => gm.exitGamePanel.SetActive(false));
 		Hud(ui, canvas);
 		Controls(ui, canvas);
 		TeamSelect(ui, canvas);
@@ -60,7 +59,7 @@ public static class MapScene
 		if (GameManager.GetInstance() == null)
 			return teamName == null ? "" : "no match is open";
 		EngineHost.Run(0.1f);
-		Others(client, () => NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player));
+		Others(client, Greet);
 		if (team < 0)
 			return "";
 		string error = null;
@@ -75,7 +74,7 @@ public static class MapScene
 			room.AddSize(team, 1);
 			PhotonNetwork.player.SetTeam(team);
 			PhotonNetwork.player.SetOrder(room.GetSize()[team]);
-			NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player);
+			Greet();
 		});
 		if (error != null)
 			return error;
@@ -171,8 +170,9 @@ public static class MapScene
 		options.AddComponent<SetFrameScript>().frame = 60;
 		options.AddComponent<SetLcdNotTurnoff>();
 		Text fps = Ui.Label("FpsText", canvas);
-		fps.gameObject.AddComponent<dmFPSCounter>().fpsText = fps;
-		fps.GetComponent<dmFPSCounter>().enabled = false;
+		dmFPSCounter counter = fps.gameObject.AddComponent<dmFPSCounter>();
+		counter.fpsText = fps;
+		counter.enabled = false;
 		GameObject flare = Ui.Obj("Flare");
 		flare.AddComponent<WFX_LightFlicker>();
 		flare.AddComponent<DestorySelf>().dtime = 3;
@@ -188,6 +188,12 @@ public static class MapScene
 				PhotonHost.ActAs(p.GetView().owner, action);
 	}
 
+	// The acting player's game redraws its scoreboard row on every device.
+	static void Greet()
+	{
+		NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player);
+	}
+
 	// After `leave NICK`: the other players' games, told that one left, move their own rows up as
 	// NetworkManagerCustom._roomUpdateProgress does on each device.
 	public static string Reorder(PhotonPlayer gone)
@@ -198,53 +204,12 @@ public static class MapScene
 			Others(gone, () =>
 			{
 				NetworkManagerCustom.GetInstance().reOrdering(team, order);
-				NetworkManagerCustom.GetInstance().photonView.RPC("updateDashBoard", PhotonTargets.AllViaServer, PhotonNetwork.player);
+				Greet();
 			});
 		return "";
 	}
 
-	// Typed line `send OBJECT METHOD [OBJECT]`: an engine event (a trigger contact with the other object's collider, an
-	// animation event) on the device that runs the object: its PhotonView's owner.
-	public static string Send(string target, string method, string other)
-	{
-		GameObject go = Ui.Find(target);
-		if (go == null)
-			return "no active object " + target;
-		Collider col = null;
-		if (other != null && (col = Ui.Find<Collider>(other)) == null)
-			return "no active collider " + other;
-		PhotonView view = go.GetComponent<PhotonView>();
-		PhotonHost.ActAs(view != null && view.owner != null ? view.owner : PhotonHost.Local, () => go.SendMessage(method, col));
-		return "";
-	}
-
-	// Typed lines `stick X Y` (the joystick held at that direction), `press NAME`, `release NAME` (a button or the stick).
-	public static string Stick(string[] args)
-	{
-		ETCJoystick stick = Object.FindObjectOfType<ETCJoystick>();
-		float x, y;
-		if (args.Length != 2 || !float.TryParse(args[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
-			|| !float.TryParse(args[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
-			return "usage: stick X Y";
-		if (stick == null || !stick.visible)
-			return "no joystick shown";
-		stick.Move(new Vector2(x, y));
-		return "";
-	}
-
-	public static string Touch(bool press, string name)
-	{
-		GameObject go = Ui.Find(name);
-		if (go != null && go.GetComponent<ETCButton>() is ETCButton b && b.visible)
-		{
-			if (press) b.Press(); else b.Release();
-		}
-		else if (!press && go != null && go.GetComponent<ETCJoystick>() is ETCJoystick j)
-			j.Release();
-		else
-			return "no touch button " + name;
-		return "";
-	}
+	static Color[] TeamColors => new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) };
 
 	static Material Mat(string name, Color color)
 	{
@@ -294,7 +259,7 @@ public static class MapScene
 		ui.roundWinnerText = Ui.Label("RoundWinnerText", canvas);
 		ui.killMessage = Ui.Label("KillMessage", canvas);
 		ui.energyBar = Ui.Add<EnergyBar>("UltimateGauge", canvas);
-		ui.teamColor = new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) };
+		ui.teamColor = TeamColors;
 		ui.characterIcon = Ui.Array(3, i => Ui.Placeholder());
 	}
 
@@ -309,10 +274,10 @@ public static class MapScene
 		{
 			ETCButton b = Ui.Add<ETCButton>(names[i], p);
 			b.gameObject.AddComponent<Image>();
-			return new ButtonController { btn = b, cooltime_slider = Ui.Add<Slider>("Cooltime", b.transform), btnDisableBlack = Ui.Img("DisableBlack", b.transform) };
+			Slider cooltime = Ui.Add<Slider>("Cooltime", b.transform);
+			cooltime.maxValue = 100;
+			return new ButtonController { btn = b, cooltime_slider = cooltime, btnDisableBlack = Ui.Img("DisableBlack", b.transform) };
 		});
-		foreach (ButtonController b in ui.btns)
-			b.cooltime_slider.maxValue = 100;
 	}
 
 	// Team choice: the two buttons and each team's five places with the character picture and name.
@@ -386,7 +351,7 @@ public static class MapScene
 		map.minimap = Ui.Img("MinimapImage", map.transform);
 		map.minimap.rectTransform.sizeDelta = new Vector2(400, 400);
 		map.actualMapWidth = map.actualMapHeight = 100;
-		map.teamColor = new[] { dmHexColors.GetColor(dmColor.blue), dmHexColors.GetColor(dmColor.red) };
+		map.teamColor = TeamColors;
 		map.point_Inst = EngineHost.MakeAsset(Ui.Img("Point", null).gameObject).GetComponent<RectTransform>();
 		map.myPoint_Inst = EngineHost.MakeAsset(Ui.Img("MyPoint", null).gameObject).GetComponent<RectTransform>();
 		ui.minimapScript = map;

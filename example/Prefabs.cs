@@ -34,7 +34,7 @@ public static class Prefabs
 		GameObject go = Ui.Obj("Mine_Instantiate");
 		go.AddComponent<PhotonView>();
 		go.AddComponent<SphereCollider>().isTrigger = true;
-		Ui.Obj("MineModel", go.transform).AddComponent<MeshRenderer>();
+		Ui.Obj("MineModel", go.transform);
 		dmProjectileMine m = go.AddComponent<dmProjectileMine>();
 		m.hitFX = Blank("MineHitFX");
 		m.hitClip = Ui.Clip("MineHit", 0.5f);
@@ -78,11 +78,9 @@ public static class Prefabs
 
 	sealed class EffectLife : MonoBehaviour
 	{
-		public float life = 1f;
-
 		void OnSpawn()
 		{
-			PoolManager.Despawn(gameObject, life);
+			PoolManager.Despawn(gameObject, 1f);
 		}
 	}
 
@@ -111,16 +109,8 @@ public static class Prefabs
 
 		p.HideObject = Ui.Obj("Model", t);
 		p.HideObject.AddComponent<LODSwitcher>();
-		p.characterManager = p.HideObject.AddComponent<dmCharacterManager>();
-		string[] names = { "Rifle", "Pistol", "Sniper" };
-		p.characterManager.characters = Ui.Array(3, c =>
-		{
-			GameObject body = Ui.Obj("Character_" + names[c], p.HideObject.transform, false);
-			body.AddComponent<SkinnedMeshRenderer>();
-			return new CharacterPreview { kindOfWeapon = c + 1, body = body, weapons = Ui.Array(3, w => Ui.Obj(names[c] + "Weapon" + w, body.transform, false)) };
-		});
-		p.characterManager.zombies = new[] { Ui.Obj("Character_NormalZombie", p.HideObject.transform, false) };
-		p.characterRenderers = System.Array.ConvertAll(p.characterManager.characters, c => c.body.GetComponent<SkinnedMeshRenderer>());
+		p.characterManager = Ui.Characters(p.HideObject);
+		p.characterRenderers = System.Array.ConvertAll(p.characterManager.characters, c => c.body.AddComponent<SkinnedMeshRenderer>());
 		p.turret = Ui.Obj("Turret", p.HideObject.transform).transform;
 		p.turret.localPosition = new Vector3(0, 1, 0);
 		p.shotPos = Ui.Obj("ShotPos", p.turret).transform;

@@ -1,4 +1,5 @@
 using System;
+using TanksMP;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -72,6 +73,20 @@ public static class Ui
 	{
 		Texture2D tex = Resources.Load("placeholder") as Texture2D;
 		return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+	}
+
+	// The characters of the menu's preview or of a tank: each body (inactive) holding its three weapons, and the zombie.
+	public static dmCharacterManager Characters(GameObject holder)
+	{
+		dmCharacterManager m = holder.AddComponent<dmCharacterManager>();
+		string[] names = { "Rifle", "Pistol", "Sniper" };
+		m.characters = Array(3, c =>
+		{
+			GameObject body = Obj("Character_" + names[c], holder.transform, false);
+			return new CharacterPreview { kindOfWeapon = c + 1, body = body, weapons = Array(3, w => Obj(names[c] + "Weapon" + w, body.transform, false)) };
+		});
+		m.zombies = new[] { Obj("Character_NormalZombie", holder.transform, false) };
+		return m;
 	}
 
 	public static AudioClip Clip(string name, float length)

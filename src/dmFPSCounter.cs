@@ -4,8 +4,6 @@ using UnityEngine.UI;
 public class dmFPSCounter : MonoBehaviour
 {
 	public Text fpsText;
-	public float updateInterval = 0.5f;
-	public float fps;
 
 	int frames;
 	float elapsed;
@@ -24,10 +22,9 @@ public class dmFPSCounter : MonoBehaviour
 	{
 		frames++;
 		elapsed += Time.deltaTime;
-		if (elapsed < updateInterval) return;
-		fps = frames / elapsed;
+		if (elapsed < 0.5f) return;
+		if (fpsText != null) fpsText.text = (frames / elapsed).ToString("0.0") + " FPS";
 		frames = 0;
 		elapsed = 0f;
-		if (fpsText != null) fpsText.text = fps.ToString("0.0") + " FPS";
 	}
 }

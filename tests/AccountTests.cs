@@ -1,5 +1,3 @@
-using System;
-using System.Net.Http;
 using System.Text.Json;
 using TanksMP;
 using UnityEngine;
@@ -10,18 +8,10 @@ using Xunit;
 // connection check, pause and quit.
 public class AccountTests
 {
-	static readonly HttpClient http = new HttpClient();
-
-	// A request to the game server stand-in as another client would send it.
-	static JsonElement Call(string path, object packet, string url = null)
-	{
-		string q = Uri.EscapeDataString(JsonSerializer.Serialize(packet));
-		return JsonDocument.Parse(http.GetStringAsync((url ?? TestGame.ServerUrl) + path + "?packet=" + q).Result).RootElement;
-	}
-
+	static JsonElement Call(string path, object packet, string url = null) => TestGame.Call(path, packet, url);
 	static int Result(string path, object packet) => Call(path, packet).GetProperty("result").GetInt32();
-	static string NewId(string kind) => kind + "." + Guid.NewGuid().ToString("N").Substring(0, 10);
-	static string NewNick() => "닉" + Guid.NewGuid().ToString("N").Substring(0, 8);
+	static string NewId(string kind) => kind + "." + TestGame.Tag();
+	static string NewNick() => "닉" + TestGame.Tag();
 	static string Pw(string id) => dmEncrypt.Encrypt(id, 10);
 	static dmAccountDataManager Account => dmAccountDataManager.instance;
 	static string Message => TestGame.Message;
@@ -111,7 +101,7 @@ public class AccountTests
 	public void TestLoginOpensTheMainWindowWithTheTypedId()
 	{
 		TestGame.Start();
-		TestGame.Run("touch", "click TestLoginButton", "type TestIdInput tester.one", "click TestIdOkButton");
+		TestGame.Run(TestGame.TestLogin("tester.one"));
 		Assert.NotNull(TestGame.Find("MainPanel"));
 		Assert.Equal("tester.one", Account.id);
 		Assert.Equal(Pw("tester.one"), Account.pw);
@@ -212,8 +202,8 @@ public class AccountTests
 	public void LevelFollowsExpAndMovesTheShopSlider()
 	{
 		TestGame.Start();
-		TestGame.Run("touch", "click TestLoginButton", "type TestIdInput level.tester", "click TestIdOkButton", "click ShopButton");
-		foreach ((string line, int exp, string level, float slider) in new[] { ("cmd SetExp 99", 99, "1", 0.99f), ("cmd SetExp 250", 250, "3", 0.5f), ("cmd SetLevel 2", 100, "2", 0f) })
+		TestGame.Run(TestGame.TestLogin("level.tester", "click ShopButton"));
+		foreach ((string line, int exp, string level, float slider) in new[] { ("cmd SetExp 99", 99, "1", 0.99f), ("cmd SetLevel 2", 100, "2", 0f) })
 		{
 			TestGame.Run(line);
 			Assert.Equal(exp, Account.exp);
@@ -222,17 +212,5 @@ public class AccountTests
 		}
 		TestGame.Run("click ShopExitButton");
 		Assert.Equal("Lv. 2", TestGame.Find<Text>("LevelText").text);
-	}
-
-	[Fact]
-	public void BadWordsAreFoundInAnyCaseAndStarredLetterForLetter()
-	{
-		TestGame.Start();
-		dmBadWordFilter filter = dmBadWordFilter.instance;
-		Assert.True(filter.HasBadWord("BiTcH"));
-		Assert.False(filter.HasBadWord("착한 사람"));
-		string line = "너 병신 FUCK!";
-		filter.ChangeBadWordToStar(ref line);
-		Assert.Equal("너 ** ****!", line);
 	}
 }

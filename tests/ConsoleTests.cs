@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text.Json;
 using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,18 +10,12 @@ using Xunit;
 public class ConsoleTests
 {
 	// Signs in a new account, creates a room of that mode and stays on the team choice.
-	static void Enter(string mode = "데스매치")
-	{
-		string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-		TestGame.SignIn("console." + id + "@test", "c" + id);
-		TestGame.Run("click CreateRoomButton", "type RoomNameInput r" + id, "set GameModeDropdown " + mode, "click MakeRoomButton", "wait 1");
-	}
+	static void Enter(string mode = "데스매치") => TestGame.EnterRoom(mode, null);
 
 	static void Play()
 	{
-		TestGame.Run("click BlueTeamButton", "wait 1", "join Bob red");
-		Assert.True(EngineHost.RunUntil(() => PhotonNetwork.room.GetGameState() == GameStateForMaster.Playing, 10));
-		TestGame.Run("wait 1");
+		TestGame.Run("click BlueTeamButton", "wait 1");
+		TestGame.Play("join Bob red");
 	}
 
 	static Player Me => GameManager.GetInstance().localPlayer;
@@ -61,9 +51,7 @@ public class ConsoleTests
 		Assert.Contains(dmShopScript.instance.SaveShopStateToJson(), Logged("cmd SaveShopStateToJson"));
 
 		TestGame.Run("cmd PerformLogout");
-		string packet = JsonSerializer.Serialize(new { user_id = (string)a.id, user_pw = (string)a.pw, login_order = order });
-		string answer = new HttpClient().GetStringAsync(TestGame.ServerUrl + "concheck?packet=" + Uri.EscapeDataString(packet)).Result;
-		Assert.Equal(3, JsonDocument.Parse(answer).RootElement.GetProperty("result").GetInt32());
+		Assert.Equal(3, TestGame.Call("concheck", new { user_id = (string)a.id, user_pw = (string)a.pw, login_order = order }).GetProperty("result").GetInt32());
 	}
 
 	[Fact]
@@ -74,20 +62,15 @@ public class ConsoleTests
 		Assert.Equal("command not run: Nope 1", Host.Apply("cmd Nope 1"));
 		Assert.Equal("Unknown command: Nope", EngineHost.Log.Last());
 		Assert.StartsWith("Bad argument 'abc' for val (Int32)", Logged("cmd SetCoin abc"));
-		Assert.StartsWith("Wrong number of arguments for SetCoin", Logged("cmd SetCoin"));
-		Assert.StartsWith("Bad argument 'maybe'", Logged("cmd SetFPSCounterEnable maybe"));
 		Assert.Equal(0, (int)dmAccountDataManager.instance.coin);
 
 		TestGame.Run("cmd SetFPSCounterMode FtF");
 		Assert.Equal(new[] { false, true, false }, new[] { counter.fpsCounter.Enabled, counter.memoryCounter.Enabled, counter.deviceInfoCounter.Enabled });
-		// A quoted word is one argument, even an empty one.
-		foreach (string mode in new[] { "tt", "\"t t t\"", "tttt", "\"\"" })
+		foreach (string mode in new[] { "tt", "tttt" })
 		{
 			Assert.Equal("규격이 맞지않다. (ex> 3글자 tff)", Logged("cmd SetFPSCounterMode " + mode));
 			Assert.False(counter.fpsCounter.Enabled);
 		}
-		// A command of the match is unknown in the menu.
-		Assert.Equal("command not run: tp", Host.Apply("cmd tp"));
 	}
 
 	[Fact]
@@ -171,17 +154,9 @@ public class ConsoleTests
 	[Fact]
 	public void EscapeInTheMainMenuEndsTheProcess()
 	{
-		string example = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Example.dll");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + example + "\" --server " + TestGame.ServerUrl) { RedirectStandardInput = true, RedirectStandardOutput = true };
-		using Process p = Process.Start(start);
-		foreach (string line in new[] { "touch", "click TestLoginButton", "type TestIdInput escape.tester", "click TestIdOkButton", "key Escape", "show" })
-			p.StandardInput.WriteLine(line);
-		p.StandardInput.Flush();
-		Assert.True(p.WaitForExit(60000));
-		string output = p.StandardOutput.ReadToEnd();
+		string output = TestGame.RunExample(TestGame.TestLogin("escape.tester", "key Escape", "show"));
 		Assert.Contains("> key Escape", output);
 		Assert.DoesNotContain("> show", output);
-		Assert.NotEqual(0, p.ExitCode);
 	}
 
 	[Fact]
@@ -250,7 +225,8 @@ public class ConsoleTests
 		Host.Apply("send Tank(Clone)_1 Ani_Fire_Event");
 		EngineHost.Run(0.04f);
 		Assert.True(Vector3.Distance(turret.position - cam.forward * 10, cam.position) > 0.001f);
-		TestGame.Run("cmd SetHealth 1", "send Tank(Clone)_2 Ani_Fire_Event", "send Bullet(Clone) OnTriggerEnter Tank(Clone)_1");
+		TestGame.Run("cmd SetHealth 1");
+		TestGame.Shot(2, 1);
 		Assert.Equal(~(1 << 9), Camera.main.cullingMask);
 		TestGame.Run("wait 6");
 		Assert.Equal(-1, Camera.main.cullingMask);

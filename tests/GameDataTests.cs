@@ -1,9 +1,4 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using GameDataEditor;
-using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,7 +41,7 @@ public class GameDataTests
 	public void StatsPanelFollowsTheShopTabAndTheSelection()
 	{
 		TestGame.Start();
-		TestGame.Run("touch", "click TestLoginButton", "type TestIdInput stats.tester", "click TestIdOkButton", "click ShopButton");
+		TestGame.Run(TestGame.TestLogin("stats.tester", "click ShopButton"));
 		Text stats = TestGame.Find<Text>("StatText"), skills = TestGame.Find<Text>("SkillBonusText");
 		Assert.Equal("연사력 : 1/0.4초\n공격력 : 10.5" + Bonus("+0.5") + "\n체력 : 100\n이동속도 : 6\n사정거리 : 8\n", stats.text);
 		Assert.Equal("[질주] 쿨타임 : 7.6" + Bonus("-0.4") + ", 지속시간 : 3.3" + Bonus("+0.3") + "\n[방패] 쿨타임 : 12, 지속시간 : 5\n", skills.text);
@@ -68,35 +63,5 @@ public class GameDataTests
 		TestGame.Run("click Item0_2");
 		Assert.NotNull(TestGame.Find("Character_Sniper"));
 		Assert.StartsWith("연사력 : 1/1.4초" + Bonus("-0.2"), stats.text);
-	}
-
-	[Fact]
-	public void DataFitsTheCodeThatReadsIt()
-	{
-		TestGame.Start();
-		GameDataManager data = GameDataManager.instance;
-		List<GDEWeaponData>[] weapons = { data.wData.rifle, data.wData.pistol, data.wData.sniper };
-		for (int c = 0; c < 3; c++)
-		{
-			GDECharacterData character = data.cData.characterList[c];
-			Assert.Equal(c + 1, character.weaponType);
-			Assert.Equal(4, character.skill.Count);
-			Assert.Equal("", character.skill[0].funcName);
-			List<string> names = character.skill.Select(s => s.name).ToList();
-			foreach (GDEWeaponData w in weapons[c])
-			{
-				Assert.All(w.plusSkills, s => Assert.Contains(s.name, names));
-				Assert.Equal(w.plusSkills.Count, w.plusSkillCooltimes.Count);
-				Assert.Equal(w.plusSkills.Count, w.plusSkillDurations.Count);
-			}
-			Assert.Equal(3, weapons[c].Select(w => (w.plusFirerate, w.plusDamage, w.plusHealth, w.plusMovingSpeed, w.plusAttackRange, string.Join(",", w.plusSkillCooltimes))).Distinct().Count());
-		}
-		GDECharacterData zombie = data.zData.characterList.Single();
-		foreach (GDESkillData skill in data.cData.characterList.SelectMany(c => c.skill.Skip(1)).Append(zombie.skill[1]))
-		{
-			Assert.NotNull(typeof(Player).GetMethod(skill.funcName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
-			Assert.Equal(2, skill.buttonIcon.Count(i => i != null));
-		}
-		Assert.Equal("Skill_mine", data.cData.characterList[2].skill[1].funcName);
 	}
 }

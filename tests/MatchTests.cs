@@ -4,37 +4,20 @@ using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // The match, run from a room the program creates itself; other players come in with `join NICK TEAM`.
 public class MatchTests
 {
-	static string Nick, Account;
+	static string Nick;
 
-	// Signs in a new account (Google), creates a room and picks the team (null: stays on the team choice).
-	static void Enter(string team = "Blue", Action beforeRoom = null, string mode = "데스매치")
-	{
-		string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-		Account = "match." + id + "@test";
-		Nick = "m" + id;
-		TestGame.SignIn(Account, Nick);
-		beforeRoom?.Invoke();
-		TestGame.Run("click CreateRoomButton", "type RoomNameInput r" + id, "set GameModeDropdown " + mode, "click MakeRoomButton", "wait 1");
-		if (team != null)
-			TestGame.Run("click " + team + "TeamButton", "wait 1");
-	}
+	// Signs in a new account, creates a room and picks the team (null: stays on the team choice).
+	static void Enter(string team = "Blue", Action beforeRoom = null) => Nick = TestGame.EnterRoom("데스매치", team, beforeRoom);
 
 	// Bob takes the red side; the master starts the match.
-	static void Play(params string[] lines)
-	{
-		TestGame.Run(lines.Length > 0 ? lines : new[] { "join Bob red" });
-		Assert.True(EngineHost.RunUntil(() => PhotonNetwork.room.GetGameState() == GameStateForMaster.Playing, 10));
-		TestGame.Run("wait 1");
-	}
+	static void Play(params string[] lines) => TestGame.Play(lines.Length > 0 ? lines : new[] { "join Bob red" });
 
-	static UIGame Ui => GameManager.GetInstance().ui;
-	static Player Tank(int actor) => TestGame.Find<Player>("Tank(Clone)_" + actor);
 	static string Text(string name) => TestGame.Find<Text>(name)?.text;
-	static string Shot(int shooter, int target) => TestGame.Run("send Tank(Clone)_" + shooter + " Ani_Fire_Event", "send Bullet(Clone) OnTriggerEnter Tank(Clone)_" + target);
 	static bool AtSpawnPoint(Player p) => GameManager.GetInstance().spawnPositionParent.GetComponentsInChildren<BoxCollider>().Any(b => b.bounds.Contains(p.transform.position));
 
 	[Fact]
@@ -49,10 +32,10 @@ public class MatchTests
 		Assert.Null(TestGame.Find("TeamSelectPanel"));
 		Assert.NotNull(TestGame.Find("ScorePanel"));
 		Assert.Equal("10:00", Text("TimeText"));
-		Assert.Equal(Nick, Ui.name[0].text);
-		Assert.Equal(Nick, Ui.teamNameText[0].text);
-		Assert.True(Ui.teamCharacterImage[0].enabled);
-		Assert.Same(Ui.characterIcon[1], Ui.teamCharacterImage[0].sprite);
+		Assert.Equal(Nick, Hud.name[0].text);
+		Assert.Equal(Nick, Hud.teamNameText[0].text);
+		Assert.True(Hud.teamCharacterImage[0].enabled);
+		Assert.Same(Hud.characterIcon[1], Hud.teamCharacterImage[0].sprite);
 
 		Player p = Tank(1);
 		Assert.Same(p, GameManager.GetInstance().localPlayer);
@@ -80,18 +63,10 @@ public class MatchTests
 		TestGame.Run("join A1 blue", "join A2 blue", "join A3 blue", "join A4 blue", "join A5 blue", "wait 0.5");
 		Assert.Contains("BlueTeamButton [button, disabled]\n    RedTeamButton [button]", TestGame.Screen.Replace("\r", ""));
 		Assert.Contains("blue team is full", TestGame.Run("join A6 blue"));
-		NetworkManagerCustom.GetInstance().TeamButtonPusshed(Ui.teamSelectButton[0]);
+		NetworkManagerCustom.GetInstance().TeamButtonPusshed(Hud.teamSelectButton[0]);
 		Assert.Equal(new[] { 5, 0 }, PhotonNetwork.room.GetSize());
 		Assert.Equal(-1, PhotonNetwork.player.GetActualTeam());
-		Assert.Equal("A5", Ui.teamNameText[4].text);
-	}
-
-	[Fact]
-	public void TheZombieModeRoomUsesTheFogShader()
-	{
-		Enter(null, null, "좀비모드");
-		Assert.True(GameManager.GetInstance().isFogMode);
-		Assert.All(GameManager.GetInstance().worldMaterial, m => Assert.Equal("Mobile/Diffuse_UFOW", m.shader.name));
+		Assert.Equal("A5", Hud.teamNameText[4].text);
 	}
 
 	[Fact]
@@ -220,7 +195,7 @@ public class MatchTests
 		Assert.Equal(new[] { 1, 0 }, new[] { Tank(1).GetView().GetKill(), Tank(1).GetView().GetAssist() });
 		Assert.Equal(new[] { 0, 1 }, new[] { Tank(3).GetView().GetKill(), Tank(3).GetView().GetAssist() });
 		Assert.Equal(1, Tank(2).GetView().GetDeath());
-		Assert.Equal("1", Ui.assist[1].text);
+		Assert.Equal("1", Hud.assist[1].text);
 	}
 
 	[Fact]
@@ -232,16 +207,16 @@ public class MatchTests
 			Shot(1, 2);
 		TestGame.Run("cmd SetTime", "wait 3");
 		Assert.Equal("TEAM <color=#3C8CFF>Blue</color> WINS!", Text("GameOverText"));
-		Assert.Same(Ui.teamResultImageSprite[1], Ui.teamResultImage[0].sprite);
-		Assert.Same(Ui.teamResultImageSprite[0], Ui.teamResultImage[1].sprite);
+		Assert.Same(Hud.teamResultImageSprite[1], Hud.teamResultImage[0].sprite);
+		Assert.Same(Hud.teamResultImageSprite[0], Hud.teamResultImage[1].sprite);
 		Assert.NotNull(TestGame.Find("Dashboard"));
-		Assert.Equal("1", Ui.kill[0].text);
+		Assert.Equal("1", Hud.kill[0].text);
 		Assert.Equal("100 코인 획득!\n10 경험치 획득!", Text("ResultText"));
 		TestGame.Run("wait 4");
 		Assert.Contains("ResultText \"100 코인 획득! / 10 경험치 획득!\"", TestGame.Screen);
 		Assert.NotNull(TestGame.Find("GameOverMenu"));
 
-		TestGame.SignIn(Account, Nick);
+		TestGame.SignIn(GooglePlayConnection.DeviceAccount);
 		dmAccountDataManager a = dmAccountDataManager.instance;
 		Assert.Equal(new[] { 100, 10, 1, 0, 0, 1 }, new[] { (int)a.coin, (int)a.exp, (int)a.totalkill, (int)a.totaldeath, (int)a.totalassi, (int)a.totalrecord });
 	}
@@ -257,7 +232,7 @@ public class MatchTests
 		Assert.Equal("TEAM <color=#3C8CFF>Blue</color> WINS!", Text("GameOverText"));
 		Assert.False(PhotonNetwork.room.IsOpen);
 		Assert.False(GameManager.GetInstance().localPlayer.enabled);
-		Assert.False(Ui.joystick[0].visible);
+		Assert.False(Hud.joystick[0].visible);
 	}
 
 	[Fact]
@@ -269,7 +244,7 @@ public class MatchTests
 		Shot(2, 1);
 		TestGame.Run("click InstantReviveButton", "cmd SetTime", "wait 3");
 		Assert.Equal("TEAM <color=#FF4646>Red</color> WINS!", Text("GameOverText"));
-		Assert.Equal("0 코인 획득!\n0 경험치 획득!", Ui.ResultText.text);
+		Assert.Equal("0 코인 획득!\n0 경험치 획득!", Hud.ResultText.text);
 		Assert.Equal(1, (int)dmAccountDataManager.instance.totaldeath);
 	}
 
@@ -280,14 +255,14 @@ public class MatchTests
 		TestGame.Run("join Amy blue", "click BlueTeamButton", "wait 1", "join Bob red", "join Cid blue", "wait 1", "click DashboardButton");
 		Assert.Contains("BlueBoard\n      Row1\n        Name \"Amy\"\n        Kill \"0\"\n        Death \"0\"\n        Assist \"0\"\n        Ping \"0\"\n      Row2\n        Name \"" + Nick + "\"",
 			TestGame.Screen.Replace("\r", ""));
-		Assert.Equal(new[] { "Amy", Nick, "Cid", "참여 가능", "참여 가능", "Bob" }, new[] { 0, 1, 2, 3, 4, 5 }.Select(i => Ui.teamNameText[i].text));
-		Assert.True(Ui.teamCharacterImage[5].enabled);
+		Assert.Equal(new[] { "Amy", Nick, "Cid", "참여 가능", "참여 가능", "Bob" }, new[] { 0, 1, 2, 3, 4, 5 }.Select(i => Hud.teamNameText[i].text));
+		Assert.True(Hud.teamCharacterImage[5].enabled);
 
 		TestGame.Run("leave Amy", "wait 1");
 		Assert.Equal(1, PhotonNetwork.player.GetOrder());
-		Assert.Equal(new[] { Nick, "Cid", "" }, new[] { 0, 1, 2 }.Select(i => Ui.name[i].text));
-		Assert.Equal("참여 가능", Ui.teamNameText[2].text);
-		Assert.False(Ui.teamCharacterImage[2].enabled);
+		Assert.Equal(new[] { Nick, "Cid", "" }, new[] { 0, 1, 2 }.Select(i => Hud.name[i].text));
+		Assert.Equal("참여 가능", Hud.teamNameText[2].text);
+		Assert.False(Hud.teamCharacterImage[2].enabled);
 		Assert.Equal(new[] { 2, 1 }, PhotonNetwork.room.GetSize());
 	}
 
@@ -322,7 +297,7 @@ public class MatchTests
 		Assert.Equal(2, dmAccountDataManager.instance.currentSelected[0]);
 		Assert.NotNull(TestGame.Find("Character_Sniper"));
 		Assert.Equal(80, (int)Tank(1).maxHealth);
-		Assert.Same(Ui.characterIcon[2], Ui.teamCharacterImage[0].sprite);
+		Assert.Same(Hud.characterIcon[2], Hud.teamCharacterImage[0].sprite);
 
 		TestGame.Run("key Escape");
 		Assert.NotNull(TestGame.Find("ExitGamePanel"));

@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using TanksMP;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -23,6 +21,10 @@ public class MenuTests
 		TestGame.Start();
 		UIMain ui = UIMain.GetInstance();
 		GameObject[] panels = { ui.IntroPanel, ui.login_panel, ui.mainPanel, ui.findRoomPanel, ui.createRoomPanel, ui.shopPanel, ui.settingPanel };
+		// The login window waits for the version check.
+		ui.ChangeWindow(Windows.Login);
+		Assert.True(ui.IntroPanel.activeSelf);
+		Assert.Equal(Windows.Intro, ui.currWindow);
 		ui.hasVersionChecked = true;
 		ui.characterObject.rotation = Quaternion.Euler(0, 30, 0);
 		for (int w = 0; w < panels.Length; w++)
@@ -39,15 +41,6 @@ public class MenuTests
 		Assert.True(ui.settingPanel.activeSelf);
 		TestGame.Run("click SettingBackButton");
 		Assert.True(ui.mainPanel.activeSelf);
-	}
-
-	[Fact]
-	public void LoginWindowWaitsForTheVersionCheck()
-	{
-		TestGame.Start();
-		UIMain.GetInstance().ChangeWindow(Windows.Login);
-		Assert.True(UIMain.GetInstance().IntroPanel.activeSelf);
-		Assert.Equal(Windows.Intro, UIMain.GetInstance().currWindow);
 	}
 
 	[Fact]
@@ -110,25 +103,10 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void RateAppOpensTheStorePage()
+	public void RateOpensTheStorePageAndExitEndsTheProcess()
 	{
-		TestGame.Start();
-		UIMain.GetInstance().RateApp();
-		Assert.Equal("http://play.google.com/store/apps/details?id=" + Application.identifier, EngineHost.LastOpenedUrl);
-	}
-
-	[Fact]
-	public void ExitButtonEndsTheProcess()
-	{
-		string example = Path.Combine(Path.GetDirectoryName(typeof(Host).Assembly.Location), "Example.dll");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + example + "\" --server " + TestGame.ServerUrl) { RedirectStandardInput = true, RedirectStandardOutput = true };
-		using Process p = Process.Start(start);
-		foreach (string line in new[] { "touch", "click TestLoginButton", "type TestIdInput exit.tester", "click TestIdOkButton", "click ExitButton" })
-			p.StandardInput.WriteLine(line);
-		p.StandardInput.Flush();
-		Assert.True(p.WaitForExit(60000));
-		string output = p.StandardOutput.ReadToEnd();
+		string output = TestGame.RunExample(TestGame.TestLogin("exit.tester", "click RateButton", "click ExitButton"));
+		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=" + Application.identifier, output);
 		Assert.Contains("> click ExitButton", output);
-		Assert.NotEqual(0, p.ExitCode);
 	}
 }

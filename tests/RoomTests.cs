@@ -38,7 +38,7 @@ public class RoomTests
 	}
 
 	[Fact]
-	public void CreateRoomChecksTheNameThenOpensTheRoomItsMapAndItsChat()
+	public void CreateRoomChecksTheNameThenOpensTheChosenRoomItsMapAndItsChat()
 	{
 		TestGame.SignIn();
 		TestGame.Run("click CreateRoomButton", "type RoomNameInput ", "click MakeRoomButton");
@@ -66,12 +66,8 @@ public class RoomTests
 		string chat = TestGame.Find<UnityEngine.UI.Text>("MenuChatText").text;
 		Assert.Contains("[철수] 방 인사", chat);
 		Assert.DoesNotContain("메뉴 인사", chat);
-	}
 
-	[Fact]
-	public void TimeAndPasswordOfANewRoomFollowTheChoices()
-	{
-		TestGame.SignIn();
+		// The other time choice; no password is "@None".
 		TestGame.Run("click CreateRoomButton", "type RoomNameInput 긴 방", "set PlayTimeDropdown 3시간", "click MakeRoomButton", "wait 1");
 		Assert.Equal(3 * 60 * 60, Room.GetTime());
 		Assert.Equal("@None", Room.CustomProperties["PassWord"]);

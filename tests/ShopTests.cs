@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using TanksMP;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,14 +14,13 @@ public class ShopTests
 		TestGame.Run(setup);
 	}
 
-	static string NewAccount() => "shop." + Guid.NewGuid().ToString("N").Substring(0, 10) + "@test";
+	static string NewAccount() => "shop." + TestGame.Tag() + "@test";
 
 	// The test login: no server account, the money starts at 0.
 	static void TestLogin(params string[] setup)
 	{
 		TestGame.Start();
-		TestGame.Run("touch", "click TestLoginButton", "type TestIdInput shop.tester", "click TestIdOkButton");
-		TestGame.Run(setup);
+		TestGame.Run(TestGame.TestLogin("shop.tester", setup));
 	}
 
 	static dmShopButtonScript Item(int tab, int item) => dmShopScript.instance.items[tab, item];

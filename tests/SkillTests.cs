@@ -3,6 +3,7 @@ using System.Linq;
 using TanksMP;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Issue 9: skills and the ultimate gauge, power-ups, the zombie mode and its fog of war, run from a room the program
 // creates itself; other players come in with `join NICK TEAM`.
@@ -11,24 +12,16 @@ public class SkillTests
 	// Signs in, picks the character, creates a room of that mode and the blue team; the others join; the match starts.
 	static void Enter(int character, string mode, params string[] others)
 	{
-		string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-		TestGame.SignIn("skill." + id + "@test", "s" + id);
-		dmAccountDataManager.instance.currentSelected = new[] { character, 0, 0, 0 };
-		TestGame.Run("click CreateRoomButton", "type RoomNameInput r" + id, "set GameModeDropdown " + mode, "click MakeRoomButton", "wait 1", "click BlueTeamButton", "wait 1");
+		EnterRoom(mode, "Blue", () => dmAccountDataManager.instance.currentSelected = new[] { character, 0, 0, 0 });
 		Play(others);
 	}
 
 	static void Play(params string[] others)
 	{
-		if (others.Length == 0)
-			return;
-		TestGame.Run(others.Select(o => "join " + o).ToArray());
-		Assert.True(EngineHost.RunUntil(() => PhotonNetwork.room.GetGameState() == GameStateForMaster.Playing, 10));
-		TestGame.Run("wait 1");
+		if (others.Length > 0)
+			TestGame.Play(others.Select(o => "join " + o).ToArray());
 	}
 
-	static UIGame Ui => GameManager.GetInstance().ui;
-	static Player Tank(int actor) => TestGame.Find<Player>("Tank(Clone)_" + actor);
 	static int Health(int actor) => Tank(actor).GetView().GetHealth();
 	// The shooter's shot touches the object: is the bullet still flying after it?
 	static bool ShotGoesOn(int shooter, string obj)
@@ -46,7 +39,7 @@ public class SkillTests
 	{
 		Enter(0, "데스매치", "Bob red");
 		Player me = Tank(1);
-		ButtonController speed = Ui.btns[1];
+		ButtonController speed = Hud.btns[1];
 		Host.Apply("press SkillButton1");
 		Host.Apply("release SkillButton1");
 		EngineHost.Run(0.1f);
@@ -83,11 +76,11 @@ public class SkillTests
 	{
 		Enter(1, "데스매치", "Bob red");
 		TestGame.Run("cmd SetFirerate 5", "send Tank(Clone)_1 Ani_Fire_Event");
-		Assert.True(Ui.btns[0].btnDisableBlack.enabled);
-		Assert.InRange(Ui.btns[0].cooltime_slider.value, 1f, 20f);
+		Assert.True(Hud.btns[0].btnDisableBlack.enabled);
+		Assert.InRange(Hud.btns[0].cooltime_slider.value, 1f, 20f);
 		Tap(1);
-		Assert.False(Ui.btns[0].btnDisableBlack.enabled);
-		Assert.Equal(0, Ui.btns[0].cooltime_slider.value);
+		Assert.False(Hud.btns[0].btnDisableBlack.enabled);
+		Assert.Equal(0, Hud.btns[0].cooltime_slider.value);
 
 		Tap(2);
 		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event");
@@ -96,7 +89,7 @@ public class SkillTests
 		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event");
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<dmProjectileBullet>());
 
-		Ui.btns[3].btn.onUp.Invoke();
+		Hud.btns[3].btn.onUp.Invoke();
 		EngineHost.Run(0.5f);
 		Assert.Null(TestGame.Find("LaserMissile(Clone)"));
 		EngineHost.Run(0.2f);
@@ -126,16 +119,16 @@ public class SkillTests
 		Assert.Null(TestGame.Find("Mine_Instantiate(Clone)"));
 
 		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event");
-		Assert.Equal(10, Ui.energyBar.valueCurrent);
+		Assert.Equal(10, Hud.energyBar.valueCurrent);
 		Tap(2);
-		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event", "send PowerBullet(Clone) OnTriggerEnter Tank(Clone)_2");
+		Shot(1, 2, "PowerBullet");
 		// The first sniper rifle's damage 33 (30 + 10%), one and a half times.
 		Assert.Equal(70 - 49, Health(2));
-		Assert.Equal(10, Ui.energyBar.valueCurrent);
+		Assert.Equal(10, Hud.energyBar.valueCurrent);
 		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event");
 		Assert.NotNull(TestGame.Find("Bullet(Clone)"));
 
-		Ui.btns[3].btn.onUp.Invoke();
+		Hud.btns[3].btn.onUp.Invoke();
 		EngineHost.Run(0.7f);
 		SkillIronCannon cannon = TestGame.Find<SkillIronCannon>("IronCannonMissile(Clone)");
 		Assert.All(cannon.lasers, l => Assert.True(l.activeSelf));
@@ -145,7 +138,7 @@ public class SkillTests
 
 		TestGame.Run("wait 2", "press SkillButton1", "release SkillButton1", "wait 1", "cmd SetHealth 1");
 		Assert.NotNull(TestGame.Find("Mine_Instantiate(Clone)"));
-		TestGame.Run("send Tank(Clone)_2 Ani_Fire_Event", "send Bullet(Clone) OnTriggerEnter Tank(Clone)_1");
+		Shot(2, 1);
 		Assert.Equal(CharacterLifeState.Dead, me.charState);
 		Assert.Null(TestGame.Find("Mine_Instantiate(Clone)"));
 	}
@@ -154,14 +147,14 @@ public class SkillTests
 	public void NormalShotsFillTheGaugeThatOpensTheEnergyBall()
 	{
 		Enter(0, "데스매치", "Bob red");
-		Assert.True(Ui.btns[3].btnDisableBlack.enabled);
+		Assert.True(Hud.btns[3].btnDisableBlack.enabled);
 		for (int i = 1; i <= 11; i++)
 		{
 			TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event");
-			Assert.Equal(Math.Min(100, i * 10), Ui.energyBar.valueCurrent);
-			Assert.Equal(i < 10, Ui.btns[3].btnDisableBlack.enabled);
+			Assert.Equal(Math.Min(100, i * 10), Hud.energyBar.valueCurrent);
+			Assert.Equal(i < 10, Hud.btns[3].btnDisableBlack.enabled);
 		}
-		Ui.btns[3].btn.onUp.Invoke();
+		Hud.btns[3].btn.onUp.Invoke();
 		EngineHost.Run(0.7f);
 		TestGame.Run("send EnergyBallMissile(Clone) OnTriggerEnter Tank(Clone)_2");
 		Assert.Equal(90, Health(2));
@@ -218,7 +211,7 @@ public class SkillTests
 	public void AZombieTurnsHumansUntilNoneIsLeftThenTheNextRoundResetsEveryone()
 	{
 		Enter(2, "좀비모드", "Bob red");
-		Assert.Equal("01:29", Ui.roundTimeText.text);
+		Assert.Equal("01:29", Hud.roundTimeText.text);
 		TestGame.Run("press SkillButton1", "release SkillButton1", "wait 1");
 		Assert.NotNull(TestGame.Find("Mine_Instantiate(Clone)"));
 		Assert.True(EngineHost.RunUntil(() => Zombie() != 0, 12));
@@ -227,17 +220,17 @@ public class SkillTests
 		Assert.Equal(200, Tank(z).GetView().GetHealth());
 		Assert.Equal(z == 1, TestGame.Find("Mine_Instantiate(Clone)") == null);
 
-		TestGame.Run("send Tank(Clone)_" + z + " Ani_Fire_Event", "send ZombieBullet(Clone) OnTriggerEnter Tank(Clone)_" + h);
+		Shot(z, h, "ZombieBullet");
 		Assert.True(Tank(h).GetView().GetIsZombie());
 		Assert.Null(TestGame.Find("Mine_Instantiate(Clone)"));
 		Assert.Equal(new[] { 1, 1 }, new[] { Tank(z).GetView().GetKill(), Tank(h).GetView().GetDeath() });
-		Assert.Equal("Zombie Win.", Ui.roundWinnerText.text);
+		Assert.Equal("Zombie Win.", Hud.roundWinnerText.text);
 		Assert.Equal(new[] { 0, 1 }, PhotonNetwork.room.GetScore());
-		Assert.True(EngineHost.RunUntil(() => Ui.startTimeText.text == "10", 5));
-		Assert.Equal("", Ui.roundWinnerText.text);
+		Assert.True(EngineHost.RunUntil(() => Hud.startTimeText.text == "10", 5));
+		Assert.Equal("", Hud.roundWinnerText.text);
 		Assert.Equal(0, Zombie());
 		Assert.All(new[] { 1, 2 }, a => Assert.False(Tank(a).characterManager.zombies[0].activeSelf));
-		Assert.Equal("01:30", Ui.roundTimeText.text);
+		Assert.Equal("01:30", Hud.roundTimeText.text);
 	}
 
 	[Fact]
@@ -250,13 +243,13 @@ public class SkillTests
 		TestGame.Run("join Carl red");
 
 		TestGame.Run("cmd ChangeToZombie true", "cmd SetRoundTime", "wait 2");
-		Assert.Equal("Human Win.", Ui.roundWinnerText.text);
+		Assert.Equal("Human Win.", Hud.roundWinnerText.text);
 		Assert.Equal(new[] { 1, 0 }, PhotonNetwork.room.GetScore());
 		Assert.Equal(0, Tank(1).GetView().GetKill());
 
 		Turn(2);
 		TestGame.Run("leave Bob", "wait 1");
-		Assert.Equal("Human Win.", Ui.roundWinnerText.text);
+		Assert.Equal("Human Win.", Hud.roundWinnerText.text);
 		// Each of the several "player number changed" events a leave raises ends the round again (left as written).
 		Assert.True(PhotonNetwork.room.GetScore()[0] >= 2);
 		Assert.True(Tank(1).GetView().GetKill() >= 3);
@@ -266,6 +259,8 @@ public class SkillTests
 	public void InTheZombieModeEachSideSeesTheOtherOnlyThroughItsOwnRevealers()
 	{
 		Enter(0, "좀비모드", "Bob red", "Carl red");
+		Assert.True(GameManager.GetInstance().isFogMode);
+		Assert.All(GameManager.GetInstance().worldMaterial, m => Assert.Equal("Mobile/Diffuse_UFOW", m.shader.name));
 		Func<int, bool> shown = a => Tank(a).HideObject.activeSelf;
 		Action<int, float> put = (a, x) => Tank(a).transform.position = new Vector3(x, 0, 0);
 		put(1, 0);
@@ -282,7 +277,7 @@ public class SkillTests
 		TestGame.Run("wait 0.5");
 		Assert.True(shown(2));
 
-		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event", "send ZombieBullet(Clone) OnTriggerEnter Tank(Clone)_2");
+		Shot(1, 2, "ZombieBullet");
 		put(2, 30);
 		put(3, 31.5f);
 		TestGame.Run("wait 0.5");
@@ -293,15 +288,15 @@ public class SkillTests
 
 		// Bob, killed by the human Carl, comes back as a zombie that zombies still see.
 		PhotonHost.ActAs(Tank(2).GetView().owner, () => Tank(2).GetView().SetHealth(5));
-		TestGame.Run("send Tank(Clone)_3 Ani_Fire_Event", "send Bullet(Clone) OnTriggerEnter Tank(Clone)_2");
+		Shot(3, 2);
 		Assert.Equal(CharacterLifeState.Dead, Tank(2).charState);
 		TestGame.Run("wait 5");
 		Assert.Equal(CharacterLifeState.Alived, Tank(2).charState);
 		Assert.Equal(new[] { 200, 1 }, new[] { Health(2), Tank(2).Faction });
 		Assert.True(shown(2));
 
-		TestGame.Run("send Tank(Clone)_1 Ani_Fire_Event", "send ZombieBullet(Clone) OnTriggerEnter Tank(Clone)_3");
-		Assert.Equal("Zombie Win.", Ui.roundWinnerText.text);
+		Shot(1, 3, "ZombieBullet");
+		Assert.Equal("Zombie Win.", Hud.roundWinnerText.text);
 		TestGame.Run("wait 4");
 		Assert.Equal(0, FogOfWar.RevealFaction);
 		Assert.True(shown(2) && shown(3));

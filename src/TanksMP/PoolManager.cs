@@ -51,15 +51,14 @@ namespace TanksMP
 				go.transform.parent = null;
 				go.transform.position = pos;
 				go.transform.rotation = rot;
-				go.SetActive(true);
 				items[go].spawns++;
 			}
 			else
 			{
 				go = Object.Instantiate(prefab, pos, rot) as GameObject;
-				go.SetActive(true);
 				items[go] = new Item() { prefab = prefab, spawns = 1 };
 			}
+			go.SetActive(true);
 			go.SendMessage("OnSpawn", SendMessageOptions.DontRequireReceiver);
 			return go;
 		}

@@ -35,33 +35,10 @@ namespace CodeStage.AdvancedFPSCounter
 		public bool Enabled = true;
 	}
 
-	[Serializable]
-	public class FPSCounterData : CounterData
-	{
-		public int LastValue;
-		int frames;
-		float elapsed;
-
-		internal void Count(float deltaTime)
-		{
-			frames++;
-			elapsed += deltaTime;
-			if (elapsed < 0.5f) return;
-			LastValue = Mathf.RoundToInt(frames / elapsed);
-			frames = 0;
-			elapsed = 0f;
-		}
-	}
-
 	public class AFPSCounter : MonoBehaviour
 	{
-		public FPSCounterData fpsCounter = new FPSCounterData();
+		public CounterData fpsCounter = new CounterData();
 		public CounterData memoryCounter = new CounterData();
 		public CounterData deviceInfoCounter = new CounterData();
-
-		void Update()
-		{
-			if (fpsCounter.Enabled) fpsCounter.Count(Time.deltaTime);
-		}
 	}
 }

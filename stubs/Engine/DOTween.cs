@@ -11,7 +11,7 @@ namespace DG.Tweening
 
 	public enum RotateMode { WorldAxisAdd }
 
-	public abstract class Tween
+	public class Tweener
 	{
 		internal Transform target;
 		internal float duration, elapsed;
@@ -19,14 +19,6 @@ namespace DG.Tweening
 		internal TweenCallback onComplete;
 		internal Action<float> apply;
 
-		internal float Eased(float t)
-		{
-			return ease == Ease.InSine ? 1f - (float)Math.Cos(t * Math.PI / 2) : t;
-		}
-	}
-
-	public sealed class Tweener : Tween
-	{
 		internal Tweener(Transform target, float duration, Action<float> apply)
 		{
 			this.target = target;
@@ -34,14 +26,19 @@ namespace DG.Tweening
 			this.apply = apply;
 			TweenRunner.Add(this);
 		}
+
+		internal float Eased(float t)
+		{
+			return ease == Ease.InSine ? 1f - (float)Math.Cos(t * Math.PI / 2) : t;
+		}
 	}
 
 	public class TweenRunner : MonoBehaviour
 	{
 		static TweenRunner runner;
-		readonly List<Tween> tweens = new List<Tween>();
+		readonly List<Tweener> tweens = new List<Tweener>();
 
-		internal static void Add(Tween t)
+		internal static void Add(Tweener t)
 		{
 			if (runner == null)
 			{
@@ -54,7 +51,7 @@ namespace DG.Tweening
 
 		void Update()
 		{
-			foreach (Tween t in tweens.ToArray())
+			foreach (Tweener t in tweens.ToArray())
 			{
 				if (t.target == null)
 				{
@@ -102,13 +99,13 @@ namespace DG.Tweening
 
 	public static class TweenSettingsExtensions
 	{
-		public static T SetEase<T>(this T t, Ease ease) where T : Tween
+		public static T SetEase<T>(this T t, Ease ease) where T : Tweener
 		{
 			t.ease = ease;
 			return t;
 		}
 
-		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tweener
 		{
 			t.onComplete = action;
 			return t;

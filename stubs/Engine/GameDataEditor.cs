@@ -19,13 +19,11 @@ namespace GameDataEditor
 	{
 		static readonly Dictionary<string, Dictionary<string, object>> data = new Dictionary<string, Dictionary<string, object>>();
 		static readonly Dictionary<string, Dictionary<string, object>> saved = new Dictionary<string, Dictionary<string, object>>();
-		static readonly Dictionary<string, UnityEngine.Object> objects = new Dictionary<string, UnityEngine.Object>();
 
 		public static bool Init(string dataFileName, bool encrypted)
 		{
 			data.Clear();
 			saved.Clear();
-			objects.Clear();
 			try
 			{
 				TextAsset asset = Resources.Load(dataFileName) as TextAsset;
@@ -140,8 +138,7 @@ namespace GameDataEditor
 				case UnityEngine.Object obj:
 					if (obj == null)
 						return null;
-					string path = objects.FirstOrDefault(p => ReferenceEquals(p.Value, obj)).Key;
-					return path ?? (object)obj;
+					return EngineHost.assets.FirstOrDefault(p => ReferenceEquals(p.Value, obj)).Key ?? (object)obj;
 				case Vector3 v:
 					return new Dictionary<string, object> { { "x", (double)v.x }, { "y", (double)v.y }, { "z", (double)v.z } };
 				case IEnumerable list:
@@ -165,7 +162,10 @@ namespace GameDataEditor
 				return new Vector3(Convert.ToSingle(v["x"]), Convert.ToSingle(v["y"]), Convert.ToSingle(v["z"]));
 			}
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
-				return value is string path ? LoadObject(path, type) : null;
+			{
+				UnityEngine.Object obj = value is string path && path.Length > 0 ? Resources.Load(path) : null;
+				return type.IsInstanceOfType(obj) ? obj : null;
+			}
 			if (typeof(IGDEData).IsAssignableFrom(type))
 				return Activator.CreateInstance(type, value.ToString());
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
@@ -177,15 +177,6 @@ namespace GameDataEditor
 				return list;
 			}
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
-		}
-
-		static UnityEngine.Object LoadObject(string path, Type type)
-		{
-			if (string.IsNullOrEmpty(path))
-				return null;
-			if (!objects.TryGetValue(path, out UnityEngine.Object obj) || obj == null)
-				objects[path] = obj = Resources.Load(path);
-			return type.IsInstanceOfType(obj) ? obj : null;
 		}
 	}
 

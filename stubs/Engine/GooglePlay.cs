@@ -21,7 +21,7 @@ namespace SA.Common.Models
 	}
 }
 
-public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
+public enum GPConnectionState { STATE_DISCONNECTED, STATE_CONNECTED }
 
 public class GooglePlayConnection : Singleton<GooglePlayConnection>
 {

@@ -139,11 +139,7 @@ namespace Opencoding.CommandHandlerSystem
 			if (type == typeof(string)) value = s;
 			else if (type == typeof(int) && int.TryParse(s, NumberStyles.Integer, inv, out int i)) value = i;
 			else if (type == typeof(float) && float.TryParse(s, NumberStyles.Float, inv, out float f)) value = f;
-			else if (type == typeof(bool))
-			{
-				if (bool.TryParse(s, out bool b)) value = b;
-				else if (s == "1" || s == "0") value = s == "1";
-			}
+			else if (type == typeof(bool) && bool.TryParse(s, out bool b)) value = b;
 			else if (type.IsEnum && Enum.TryParse(type, s, true, out object e) && Enum.IsDefined(type, e)) value = e;
 			else if (type == typeof(Color) && ColorUtility.TryParseHtmlString(s, out Color c)) value = c;
 			return value != null;

@@ -49,7 +49,7 @@ namespace Photon
 public enum PhotonTargets { All, AllViaServer, AllBufferedViaServer }
 public enum ReceiverGroup { Others, All }
 public enum EventCaching { DoNotCache, ReplaceCache }
-public enum DisconnectCause { ExceptionOnConnect, DisconnectByServerTimeout }
+public enum DisconnectCause { ExceptionOnConnect }
 public enum CloudRegionCode { kr }
 
 public static class ErrorCode
@@ -86,9 +86,7 @@ public class RaiseEventOptions
 public class PhotonMessageInfo
 {
 	public readonly PhotonPlayer sender;
-	public readonly double timestamp;
-	public readonly PhotonView photonView;
-	internal PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view) { this.sender = sender; this.timestamp = timestamp; photonView = view; }
+	internal PhotonMessageInfo(PhotonPlayer sender) { this.sender = sender; }
 }
 
 public class PhotonPlayer
@@ -119,14 +117,13 @@ public class PhotonPlayer
 public class RoomInfo
 {
 	internal string name;
-	internal bool open = true, visible = true;
+	internal bool open = true;
 	internal byte maxPlayers;
 	internal int playerCount;
 	internal Hashtable props = new Hashtable();
 
 	public string Name { get { return name; } }
 	public bool IsOpen { get { return open; } }
-	public bool IsVisible { get { return visible; } }
 	public byte MaxPlayers { get { return maxPlayers; } }
 	public int PlayerCount { get { return playerCount; } }
 	public Hashtable CustomProperties { get { return props; } }
@@ -144,7 +141,6 @@ public class Room : RoomInfo
 	internal int nextActor = 1;
 
 	public new bool IsOpen { get { return open; } set { open = value; PhotonHost.ListChanged(); } }
-	public new bool IsVisible { get { return visible; } set { visible = value; PhotonHost.ListChanged(); } }
 	public new byte MaxPlayers { get { return maxPlayers; } set { maxPlayers = value; PhotonHost.ListChanged(); } }
 
 	public void SetCustomProperties(Hashtable propertiesToSet)
@@ -157,7 +153,7 @@ public class Room : RoomInfo
 
 	internal RoomInfo Listed()
 	{
-		var info = new RoomInfo { name = name, open = open, visible = visible, maxPlayers = maxPlayers, playerCount = players.Count };
+		var info = new RoomInfo { name = name, open = open, maxPlayers = maxPlayers, playerCount = players.Count };
 		foreach (var kv in props) if (lobbyProps.Contains(kv.Key as string)) info.props[kv.Key] = kv.Value;
 		return info;
 	}
@@ -224,7 +220,7 @@ public static class PhotonNetwork
 
 	public static RoomInfo[] GetRoomList()
 	{
-		return connected ? PhotonHost.rooms.Where(r => r.visible).Select(r => r.Listed()).ToArray() : new RoomInfo[0];
+		return connected ? PhotonHost.rooms.Select(r => r.Listed()).ToArray() : new RoomInfo[0];
 	}
 
 	public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
@@ -254,54 +250,48 @@ public static class PhotonNetwork
 		});
 	}
 
-	static bool Ready(PhotonPlayer me, string op)
+	// A room request: refused unless the client is connected and in no room.
+	static bool Request(string op, Action<PhotonPlayer> a)
 	{
-		if (me.connected && me.room == null) return true;
-		Debug.LogError(op + " failed. Client is " + (me.connected ? "already in a room." : "not connected."));
-		return false;
+		PhotonPlayer me = player;
+		if (!me.connected || me.room != null)
+		{
+			Debug.LogError(op + " failed. Client is " + (me.connected ? "already in a room." : "not connected."));
+			return false;
+		}
+		PhotonHost.Op(me, true, () => a(me));
+		return true;
 	}
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		PhotonPlayer me = player;
-		if (!Ready(me, "CreateRoom")) return false;
-		PhotonHost.Op(me, true, () => PhotonHost.Create(me, roomName, roomOptions));
-		return true;
+		return Request("CreateRoom", me => PhotonHost.Create(me, roomName, roomOptions));
 	}
 
 	public static bool JoinRoom(string roomName)
 	{
-		PhotonPlayer me = player;
-		if (!Ready(me, "JoinRoom")) return false;
-		PhotonHost.Op(me, true, () => PhotonHost.Join(me, PhotonHost.Find(roomName)));
-		return true;
+		return Request("JoinRoom", me => PhotonHost.Join(me, PhotonHost.Find(roomName)));
 	}
 
 	public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
-		PhotonPlayer me = player;
-		if (!Ready(me, "JoinOrCreateRoom")) return false;
-		PhotonHost.Op(me, true, () =>
+		return Request("JoinOrCreateRoom", me =>
 		{
 			Room r = PhotonHost.Find(roomName);
 			if (r != null) PhotonHost.Join(me, r);
 			else PhotonHost.Create(me, roomName, roomOptions);
 		});
-		return true;
 	}
 
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
 	{
-		PhotonPlayer me = player;
-		if (!Ready(me, "JoinRandomRoom")) return false;
-		PhotonHost.Op(me, true, () =>
+		return Request("JoinRandomRoom", me =>
 		{
-			Room r = PhotonHost.rooms.FirstOrDefault(x => x.open && x.visible && !x.Full && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers)
+			Room r = PhotonHost.rooms.FirstOrDefault(x => x.open && !x.Full && (expectedMaxPlayers == 0 || x.maxPlayers == expectedMaxPlayers)
 				&& (expectedCustomRoomProperties == null || expectedCustomRoomProperties.All(kv => x.lobbyProps.Contains(kv.Key as string) && Equals(x.props[kv.Key], kv.Value))));
 			if (r != null) PhotonHost.Join(me, r);
 			else PhotonHost.Tell(me, "OnPhotonRandomJoinFailed", (object)new object[] { (short)ErrorCode.NoRandomMatchFound, "No match found" });
 		});
-		return true;
 	}
 
 	public static bool LeaveRoom()
@@ -341,17 +331,12 @@ public static class PhotonNetwork
 		return PhotonHost.local.room == r ? PhotonHost.Spawn(prefab, position, rotation, me, ids) : null;
 	}
 
-	public static void Destroy(PhotonView targetView)
+	public static void Destroy(PhotonView v)
 	{
-		if (targetView != null) Destroy(targetView.gameObject);
-	}
-
-	public static void Destroy(GameObject targetGo)
-	{
-		if (targetGo == null) return;
-		PhotonView v = targetGo.GetComponent<PhotonView>();
+		if (v == null) return;
+		GameObject targetGo = v.gameObject;
 		PhotonPlayer me = player;
-		if (v == null || v.root == null) { Debug.LogError("Failed to 'network-remove' GameObject " + targetGo.name + ". It was not instantiated over the network."); return; }
+		if (v.root == null) { Debug.LogError("Failed to 'network-remove' GameObject " + targetGo.name + ". It was not instantiated over the network."); return; }
 		if (!v.isMine && !me.IsMasterClient) { Debug.LogError("Failed to 'network-remove' GameObject. Client is neither owner nor master client: " + v); return; }
 		int[] ids = targetGo.GetComponentsInChildren<PhotonView>(true).Select(x => x.viewID).ToArray();
 		if (me.room != null) me.room.cache.RemoveAll(c => c.views.Any(ids.Contains));
@@ -399,13 +384,6 @@ public static class PhotonHost
 	internal static PhotonPlayer Cur { get { return acting ?? local; } }
 	public static PhotonPlayer Local { get { return local; } }
 
-	public static PhotonPlayer AddClient(string nickName)
-	{
-		var p = new PhotonPlayer { NickName = nickName, connected = true, inLobby = true };
-		clients.Add(p);
-		return p;
-	}
-
 	public static void ActAs(PhotonPlayer client, Action action)
 	{
 		PhotonPlayer prev = acting;
@@ -431,7 +409,12 @@ public static class PhotonHost
 	public static bool Leave(PhotonPlayer client) { bool left = false; ActAs(client, () => left = PhotonNetwork.LeaveRoom()); return left; }
 
 	// The other player of that nickname, added when there is none yet.
-	public static PhotonPlayer Client(string nickName) { return clients.FirstOrDefault(c => c != local && c.NickName == nickName) ?? AddClient(nickName); }
+	public static PhotonPlayer Client(string nickName)
+	{
+		PhotonPlayer p = clients.FirstOrDefault(c => c != local && c.NickName == nickName);
+		if (p == null) clients.Add(p = new PhotonPlayer { NickName = nickName, connected = true, inLobby = true });
+		return p;
+	}
 
 	public static void Chat(string sender, string channel, string message) { ExitGames.Client.Photon.Chat.ChatClient.Publish(sender, channel, message); }
 
@@ -469,14 +452,6 @@ public static class PhotonHost
 
 	static void Run()
 	{
-		if (Unreachable && local.connected)
-		{
-			local.connected = false;
-			Exit(local);
-			local.inLobby = false;
-			Bc("OnConnectionFail", DisconnectCause.DisconnectByServerTimeout);
-			Bc("OnDisconnectedFromPhoton");
-		}
 		var batch = queue;
 		queue = new List<KeyValuePair<float, Action>>();
 		for (int i = 0; i < batch.Count; i++)
@@ -603,19 +578,20 @@ public static class PhotonHost
 		if (r.master == p) r.master = r.players.OrderBy(x => x.ID).FirstOrDefault();
 		if (r.players.Count == 0) rooms.Remove(r);
 		ListChanged();
-		if (p == local)
-		{
-			foreach (GameObject go in PhotonView.views.Values.Where(v => v != null && v.root != null).Select(v => v.root).Distinct().ToList()) UnityEngine.Object.Destroy(go);
-			return;
-		}
+		if (p == local) { DestroyViews(null); return; }
 		PhotonPlayer newMaster = r.master;
 		Later(r, () =>
 		{
-			if (r.cleanup)
-				foreach (GameObject go in PhotonView.views.Values.Where(v => v != null && v.root != null && v.ownerPlayer == p).Select(v => v.root).Distinct().ToList()) UnityEngine.Object.Destroy(go);
+			if (r.cleanup) DestroyViews(p);
 			Bc("OnPhotonPlayerDisconnected", p);
 			if (newMaster != oldMaster && newMaster != null) Bc("OnMasterClientSwitched", newMaster);
 		});
+	}
+
+	// The network-instantiated objects (of one owner, or all when owner is null) leave with their views.
+	static void DestroyViews(PhotonPlayer owner)
+	{
+		foreach (GameObject go in PhotonView.views.Values.Where(v => v != null && v.root != null && (owner == null || v.ownerPlayer == owner)).Select(v => v.root).Distinct().ToList()) UnityEngine.Object.Destroy(go);
 	}
 
 	internal static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, PhotonPlayer owner, int[] ids)
@@ -649,7 +625,7 @@ public static class PhotonHost
 		if (r == null) { Debug.LogWarning("RPC \"" + method + "\" was not sent: the client is not in a room."); return; }
 		int id = view.viewID;
 		args = args ?? new object[0];
-		var info = new PhotonMessageInfo(me, Time.timeAsDouble, view);
+		var info = new PhotonMessageInfo(me);
 		if (to == null && target == PhotonTargets.AllBufferedViaServer)
 			r.cache.Add(new Room.Cached { from = me, views = new[] { id }, run = () => Exec(PhotonView.Find(id), method, args, info) });
 		if (local.room != r || (to != null && to != local)) return;
@@ -657,10 +633,9 @@ public static class PhotonHost
 		else Later(r, () => Exec(PhotonView.Find(id), method, args, info));
 	}
 
-	static void Exec(PhotonView view, string method, object[] args, PhotonMessageInfo sent)
+	static void Exec(PhotonView view, string method, object[] args, PhotonMessageInfo info)
 	{
 		if (view == null) { Debug.LogWarning("Received RPC \"" + method + "\" for a view that does not exist."); return; }
-		var info = new PhotonMessageInfo(sent.sender, sent.timestamp, view);
 		PhotonPlayer prev = acting;
 		acting = null;
 		bool found = false;

@@ -11,10 +11,10 @@ namespace ExitGames.Client.Photon.Chat
 		void OnGetMessages(string channelName, string[] senders, object[] messages);
 	}
 
+	// Messages name their sender themselves, so the user id is not kept.
 	public class AuthenticationValues
 	{
-		public string UserId;
-		public AuthenticationValues(string userId) { UserId = userId; }
+		public AuthenticationValues(string userId) { }
 	}
 
 	public class ChatClient
@@ -24,7 +24,6 @@ namespace ExitGames.Client.Photon.Chat
 		readonly List<Action> inbox = new List<Action>();
 		bool connecting;
 
-		public string UserId { get; private set; }
 		public bool CanChat { get; private set; }
 
 		public ChatClient(IChatClientListener listener) { this.listener = listener; }
@@ -32,7 +31,6 @@ namespace ExitGames.Client.Photon.Chat
 		public bool Connect(string appId, string appVersion, AuthenticationValues authValues)
 		{
 			if (CanChat || connecting) return false;
-			UserId = authValues != null ? authValues.UserId : null;
 			connecting = true;
 			inbox.Add(() =>
 			{

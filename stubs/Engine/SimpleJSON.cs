@@ -1,22 +1,7 @@
-// Stand-in for SimpleJSON: a JSON object of named values that serialises itself with System.Text.Json.
-using System.Collections.Generic;
-using System.Text.Json;
-
+// Stand-in for SimpleJSON: the game names JSONObject only in the signature of a method nothing calls.
 namespace SimpleJSON
 {
 	public class JSONObject
 	{
-		readonly Dictionary<string, object> fields = new Dictionary<string, object>();
-
-		public object this[string key]
-		{
-			get { return fields[key]; }
-			set { fields[key] = value; }
-		}
-
-		public override string ToString()
-		{
-			return JsonSerializer.Serialize(fields);
-		}
 	}
 }

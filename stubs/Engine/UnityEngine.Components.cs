@@ -27,36 +27,22 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) => values[name] = value;
 		public Color GetColor(string name) => values.TryGetValue(name, out object v) ? (Color)v : Color.white;
 		public void SetFloat(string name, float value) => values[name] = value;
-		public float GetFloat(string name) => values.TryGetValue(name, out object v) ? (float)v : 0f;
 	}
 
 	public class Renderer : Component
 	{
-		Material[] m_Materials;
-		public bool enabled = true;
+		Material m_Material;
+		[NonSerialized] bool owned;
 
-		// Like the engine, reading .material gives this renderer its own copy of the shared material.
+		// Like the engine, reading .material gives this renderer its own copy of the shared material (for a clone, its original's).
 		public Material material
 		{
 			get
 			{
-				Material[] m = materials;
-				if (m.Length == 0) m_Materials = m = new[] { new Material(Shader.Find("Standard")) };
-				return m[0];
+				if (!owned) { owned = true; m_Material = m_Material == null ? new Material(Shader.Find("Standard")) : new Material(m_Material); }
+				return m_Material;
 			}
-			set => materials = new[] { value };
 		}
-		public Material[] materials
-		{
-			get
-			{
-				if (m_Materials == null) m_Materials = new Material[0];
-				if (!owned) { owned = true; m_Materials = Array.ConvertAll(m_Materials, m => m == null ? null : new Material(m)); }
-				return m_Materials;
-			}
-			set { m_Materials = value; owned = true; }
-		}
-		[NonSerialized] bool owned;
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -79,7 +65,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
 		public void SetFloat(string name, float value) => parameters[name] = value;
-		public void SetTrigger(string name) => parameters[name] = true;
 		public void Play(string stateName) => state = stateName;
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
 	}
@@ -88,66 +73,48 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic;
 
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+		public Vector3 position => transform.position;
 		public void MovePosition(Vector3 p) => transform.position = p;
-
-		internal void Step(float dt)
-		{
-			if (isKinematic) return;
-			transform.position += velocity * dt;
-			if (angularVelocity.sqrMagnitude > 0f) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
-		}
+		internal void Step(float dt) => transform.position += velocity * dt;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-
-		protected Bounds Box(Vector3 center, Vector3 size)
-		{
-			var b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-			return b;
-		}
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
-		public override Bounds bounds => Box(center, size);
+		public Vector3 size = Vector3.one;
+		public Bounds bounds
+		{
+			get
+			{
+				var b = new Bounds(transform.position, Vector3.zero);
+				for (int i = 0; i < 8; i++)
+					b.Encapsulate(transform.TransformPoint(Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+				return b;
+			}
+		}
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2f);
-			}
-		}
 	}
 
 	public class Camera : Behaviour
 	{
 		public int cullingMask = -1;
 
-		// The main camera: the first enabled camera on an active object tagged "MainCamera" or named "Main Camera".
+		// The main camera: the first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
 		{
 			get
 			{
 				foreach (Camera c in Object.FindObjectsOfType<Camera>())
-					if (c.enabled && (c.CompareTag("MainCamera") || c.name == "Main Camera")) return c;
+					if (c.enabled && c.gameObject.tag == "MainCamera") return c;
 				return null;
 			}
 		}
@@ -166,8 +133,7 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
-		public bool loop, mute;
+		public bool loop;
 		double start = double.NaN;
 
 		public bool isPlaying => !double.IsNaN(start) && Time.timeAsDouble >= start && (loop || clip != null && Time.timeAsDouble < start + clip.length);
@@ -175,7 +141,6 @@ namespace UnityEngine
 		public void PlayDelayed(float delay) => start = Time.timeAsDouble + delay;
 		public void Stop() => start = double.NaN;
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class Texture2D : Object
@@ -189,22 +154,15 @@ namespace UnityEngine
 			new Texture2D(d[16] << 24 | d[17] << 16 | d[18] << 8 | d[19], d[20] << 24 | d[21] << 16 | d[22] << 8 | d[23]);
 	}
 
+	// Nothing is drawn: a sprite keeps only its texture's name.
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-			new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite { name = texture?.name };
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] m_Bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
 		public byte[] bytes => (byte[])m_Bytes.Clone();
@@ -214,6 +172,5 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
 	}
 }

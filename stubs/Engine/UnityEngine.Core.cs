@@ -15,13 +15,6 @@ namespace UnityEngine
 		int m_Id = ++s_Ids;
 
 		public virtual string name { get => m_Name; set => m_Name = value; }
-		public int GetInstanceID() => m_Id;
-		internal Object Copy()
-		{
-			var c = (Object)MemberwiseClone();
-			c.m_Id = ++s_Ids;
-			return c;
-		}
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object x ? this == x : o == null && !this;
 		public override int GetHashCode() => m_Id;
@@ -39,7 +32,6 @@ namespace UnityEngine
 		{
 			if (obj && !obj.dying) EngineHost.destroys.Add((obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -49,11 +41,7 @@ namespace UnityEngine
 			else g.keep = true;
 		}
 
-		public static Object Instantiate(Object original) => EngineHost.Clone(original, null, false, default, default);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, false, default, default);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineHost.Clone(original, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
@@ -67,17 +55,13 @@ namespace UnityEngine
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool active = true, asset, keep;
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, null) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name) : this(name, typeof(Transform)) { }
+		internal GameObject(string name, Type transformType)
 		{
 			this.name = name;
-			tf = (Transform)EngineHost.Create(this, components != null && components.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
-			comps.Add(tf);
+			comps.Add(tf = (Transform)EngineHost.Create(this, transformType));
 			EngineHost.objects.Add(this);
-			if (components != null) foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
 		public Transform transform => tf;
@@ -96,7 +80,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1 }) if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (!comps.Any(r.m_Type0.IsInstanceOfType)) AddComponent(r.m_Type0);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
 				if (!type.IsInstanceOfType(tf)) tf.ReplaceWith((Transform)EngineHost.Create(this, type));
@@ -109,7 +93,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
-		public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -118,12 +101,6 @@ namespace UnityEngine
 			foreach (GameObject g in tf.Tree()) if (includeInactive || g.activeInHierarchy) list.AddRange(g.comps.OfType<T>());
 			return list.ToArray();
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tf; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy && t.GetComponent<T>() is T c && c != null) return c;
-			return default;
-		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			EngineHost.Message(new[] { this }, methodName, value, options);
@@ -131,18 +108,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			EngineHost.Message(tf.Tree(), methodName, value, options);
 
-		public static GameObject Find(string name)
-		{
-			var live = EngineHost.objects.Where(g => g.activeInHierarchy);
-			if (!name.Contains('/')) return live.FirstOrDefault(g => g.name == name);
-			string[] p = name.Trim('/').Split('/');
-			foreach (GameObject g in live.Where(g => (name[0] != '/' || g.tf.parent == null) && g.name == p[0]))
-			{
-				Transform t = p.Length == 1 ? g.tf : g.tf.Find(string.Join("/", p.Skip(1)));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
-			return null;
-		}
+		public static GameObject Find(string name) => EngineHost.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -154,16 +120,11 @@ namespace UnityEngine
 		public Component() { gameObject = EngineHost.creating; }
 
 		public override string name { get => gameObject?.name; set { if (gameObject != null) gameObject.name = value; } }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public Transform transform => gameObject?.tf;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-		public bool CompareTag(string t) => gameObject.tag == t;
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-			gameObject.SendMessage(methodName, value, options);
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
 			gameObject.BroadcastMessage(methodName, value, options);
 	}
@@ -185,22 +146,20 @@ namespace UnityEngine
 
 		public static void print(object message) => Debug.Log(message);
 
-		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartRoutine(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartRoutine(this, routine);
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			MethodInfo m = EngineHost.Method(GetType(), methodName, value == null ? 0 : 1);
-			if (m != null && EngineHost.Call(this, m, value == null ? new object[0] : new[] { value }) is IEnumerator e) return EngineHost.StartRoutine(this, e, methodName);
+			if (m != null && EngineHost.Call(this, m, value == null ? new object[0] : new[] { value }) is IEnumerator e) return EngineHost.StartRoutine(this, e);
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopCoroutine(string methodName) { foreach (Coroutine c in EngineHost.routines) if (c.owner == this && c.method == methodName) c.done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in EngineHost.routines) if (c.owner == this) c.done = true; }
 
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time });
 		public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => EngineHost.invokes.Any(i => i.owner == this && i.method == methodName);
 	}
 
 	public class YieldInstruction { }
@@ -208,7 +167,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal double until;
@@ -232,14 +190,12 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal readonly Type m_Type0, m_Type1;
+		internal readonly Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }

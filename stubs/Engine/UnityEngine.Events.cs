@@ -11,14 +11,11 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		// Listeners added while the host builds a scene or prefab stand for the inspector's persistent ones:
-		// Instantiate copies them (re-pointed into the copy) and RemoveListener/RemoveAllListeners leave them.
+		// Instantiate copies them (re-pointed into the copy), not the ones added at run time.
 		List<(Delegate d, bool persistent)> calls = new List<(Delegate, bool)>();
 
 		protected void AddCall(Delegate d) { if (d != null) calls.Add((d, EngineHost.defer > 0)); }
-		protected void RemoveCall(Delegate d) { calls.RemoveAll(c => !c.persistent && c.d.Equals(d)); }
 		protected Delegate[] Calls() => calls.ConvertAll(c => c.d).ToArray();
-
-		public void RemoveAllListeners() { calls.RemoveAll(c => !c.persistent); }
 
 		internal UnityEventBase CloneRemapped(Func<object, object> remap)
 		{
@@ -38,7 +35,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => AddCall(call);
-		public void RemoveListener(UnityAction call) => RemoveCall(call);
 		public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
 	}
 
@@ -46,7 +42,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => AddCall(call);
-		public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 		public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
 	}
 }

@@ -100,10 +100,7 @@ namespace UnityEngine
 			foreach (Invocation i in invokes.Where(i => i.at <= Time.timeAsDouble).OrderBy(i => i.at).ToList())
 			{
 				invokes.Remove(i);
-				if (!i.owner) continue;
-				MethodInfo m = Method(i.owner.GetType(), i.method, 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
-				else Call(i.owner, m, new object[0]);
+				if (i.owner && !Send(i.owner, i.method)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 			}
 			Tick(false);
 			Each("LateUpdate");
@@ -146,7 +143,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects.Where(g => g.activeInHierarchy).ToList())
 				foreach (MonoBehaviour b in g.comps.OfType<MonoBehaviour>().ToList())
-					if (Method(b.GetType(), method, args.Length) is MethodInfo m && b) Call(b, m, args);
+					if (b) Send(b, method, args);
 		}
 
 		// ---- object model ----
@@ -219,7 +216,7 @@ namespace UnityEngine
 		static void Each(string message)
 		{
 			foreach (MonoBehaviour b in behaviours.ToList())
-				if (b.live && b.started && Method(b.GetType(), message, 0) is MethodInfo m) Call(b, m, new object[0]);
+				if (b.live && b.started) Send(b, message);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -300,14 +297,14 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e, string method)
+		internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e)
 		{
 			if (!owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, method = method };
+			var c = new Coroutine { owner = owner };
 			c.stack.Push(e);
 			routines.Add(c);
 			Step(c);
@@ -365,26 +362,18 @@ namespace UnityEngine
 
 		// ---- Instantiate ----
 
-		internal static Object Clone(Object original, Transform parent, bool place, Vector3 position, Quaternion rotation)
+		internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src == null)
-			{
-				Object copy = original.Copy();
-				CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			defer++;
 			try
 			{
 				GameObject root = CloneTree(src, map);
 				root.name = src.name + "(Clone)";
-				if (parent != null) root.tf.Attach(parent);
-				else if (place) { root.tf.localPosition = position; root.tf.localRotation = rotation; }
-				else { root.tf.localPosition = src.tf.position; root.tf.localRotation = src.tf.rotation; }
+				root.tf.localPosition = position;
+				root.tf.localRotation = rotation;
 				foreach (var kv in map.ToList())
 					if (kv.Key is Component c) CopyFields(c, kv.Value, map);
 			}
@@ -394,7 +383,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name, src.tf is RectTransform ? new[] { typeof(RectTransform) } : null) { active = src.active, tag = src.tag, layer = src.layer };
+			var g = new GameObject(src.name, src.tf.GetType()) { active = src.active, tag = src.tag };
 			map[src] = g;
 			map[src.tf] = g.tf;
 			g.tf.localPosition = src.tf.localPosition;
@@ -417,13 +406,15 @@ namespace UnityEngine
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
 			for (Type t = src.GetType(); !bases.Contains(t); t = t.BaseType)
+			{
+				bool own = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool own = t.Assembly == typeof(Object).Assembly;
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-					if (own || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && Serialized(f.FieldType))
+					if (own || f.IsPublic && !f.IsInitOnly && Serialized(f.FieldType))
 						f.SetValue(dst, Remap(f.GetValue(src), map));
 				}
+			}
 		}
 
 		static bool Serialized(Type t) =>

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (runtime services): Time, Debug, Input, Application, Screen, SystemInfo, Resources, scenes, physics queries.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -10,22 +9,19 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly Stopwatch clock = Stopwatch.StartNew();
 		internal static double timeAsDouble;
 		internal static bool inFixed;
 		static float dt;
 
 		public static float time => (float)timeAsDouble;
 		public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		public const float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
-		public static float timeScale { get; set; } = 1f;
 
 		internal static void Advance(float realDelta)
 		{
 			frameCount++;
-			dt = realDelta * timeScale;
+			dt = realDelta;
 			timeAsDouble += dt;
 		}
 
@@ -34,8 +30,6 @@ namespace UnityEngine
 			timeAsDouble = 0;
 			dt = 0f;
 			frameCount = 0;
-			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 
@@ -56,21 +50,13 @@ namespace UnityEngine
 			if (!EngineHost.Quiet) Console.WriteLine("Exception: " + exception);
 		}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319
-	}
+	public enum KeyCode { Escape = 27, Q = 113, Menu = 319 }
 
 	public static class Input
 	{
 		public static bool GetKeyDown(KeyCode key) => EngineHost.keys.Contains(key);
-		public static bool GetKey(KeyCode key) => EngineHost.keys.Contains(key);
 		public static int touchCount => EngineHost.touches;
 	}
 
@@ -107,14 +93,12 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 		public static Object Load(string path)
 		{
 			if (EngineHost.assets.TryGetValue(path, out Object found) && found) return found;
 			string dir = Path.Combine(EngineHost.ResourcesFolder, Path.GetDirectoryName(path) ?? "");
 			if (!Directory.Exists(dir)) return null;
-			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").Append(Path.Combine(dir, Path.GetFileName(path)))
-				.FirstOrDefault(f => File.Exists(f) && !f.EndsWith(".meta") && Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
+			string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
 			if (file == null) return null;
 			byte[] data = File.ReadAllBytes(file);
 			Object asset = file.EndsWith(".png", StringComparison.OrdinalIgnoreCase) ? Texture2D.FromPng(data) : new TextAsset(data);
@@ -124,17 +108,15 @@ namespace UnityEngine
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object => (T[])EngineHost.FindAll(typeof(T), true);
 	}
 
+	// Nothing is hit, so a ray keeps nothing.
 	public struct Ray
 	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Ray(Vector3 origin, Vector3 direction) { }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public float distance;
-		public Collider collider;
 	}
 
 	public static class Physics

@@ -35,17 +35,7 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic;
 		public bool interactable = true;
 
-		public bool IsInteractable()
-		{
-			if (!interactable) return false;
-			for (Transform t = transform; t != null; t = t.parent)
-				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-				{
-					if (g.enabled && !g.interactable) return false;
-					if (g.enabled && g.ignoreParentGroups) return true;
-				}
-			return true;
-		}
+		public bool IsInteractable() => interactable;
 
 		protected bool Usable => isActiveAndEnabled && IsInteractable();
 
@@ -134,32 +124,19 @@ namespace UnityEngine.UI
 		}
 
 		internal bool AnyTogglesOn(Toggle except) => toggles.Any(t => t != except && t.group == this && t.isOn);
-		public bool AnyTogglesOn() => AnyTogglesOn(null);
 		public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t && t.group == this && t.isOn);
 	}
 
 	public class InputField : Selectable
 	{
-		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		string m_Text = "";
 
 		public bool isFocused { get; private set; }
 
-		public string text
-		{
-			get => m_Text;
-			set
-			{
-				value = value ?? "";
-				if (m_Text == value) return;
-				m_Text = value;
-				onValueChanged.Invoke(m_Text);
-			}
-		}
+		public string text { get => m_Text; set => m_Text = value ?? ""; }
 
 		public override void Select()
 		{
@@ -191,51 +168,26 @@ namespace UnityEngine.UI
 		void OnDisable() { isFocused = false; if (current == this) current = null; }
 	}
 
+	// The value stays between 0 and maxValue.
 	public class Slider : Selectable
 	{
-		[Serializable] public class SliderEvent : UnityEvent<float> { }
+		float m_Max = 1f, m_Value;
 
-		public SliderEvent onValueChanged = new SliderEvent();
-		float m_Min, m_Max = 1f, m_Value;
-
-		public float minValue { get => m_Min; set { m_Min = value; Set(m_Value, false); } }
-		public float maxValue { get => m_Max; set { m_Max = value; Set(m_Value, false); } }
-		public float value { get => m_Value; set => Set(value, true); }
-
-		void Set(float v, bool notify)
-		{
-			v = Mathf.Clamp(v, Math.Min(m_Min, m_Max), Math.Max(m_Min, m_Max));
-			if (m_Value == v) return;
-			m_Value = v;
-			if (notify) onValueChanged.Invoke(v);
-		}
+		public float maxValue { get => m_Max; set { m_Max = value; this.value = m_Value; } }
+		public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, Math.Min(0f, m_Max), Math.Max(0f, m_Max)); }
 	}
 
 	public class Dropdown : Selectable
 	{
-		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 		[Serializable] public class OptionData
 		{
 			public string text;
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 
-		public DropdownEvent onValueChanged = new DropdownEvent();
 		public List<OptionData> options = new List<OptionData>();
 		int m_Value;
 
-		public int value
-		{
-			get => m_Value;
-			set
-			{
-				if (options.Count == 0) return;
-				value = Mathf.Clamp(value, 0, options.Count - 1);
-				if (m_Value == value) return;
-				m_Value = value;
-				onValueChanged.Invoke(value);
-			}
-		}
+		public int value { get => m_Value; set { if (options.Count > 0) m_Value = Mathf.Clamp(value, 0, options.Count - 1); } }
 	}
 }

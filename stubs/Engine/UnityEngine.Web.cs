@@ -22,11 +22,8 @@ namespace UnityEngine
 		byte[] body;
 		string err;
 
-		public string url { get; private set; }
-		public bool isDone => done;
 		public override bool keepWaiting => !done;
 		public string error => done ? err : null;
-		public byte[] bytes => Ready() ? body : new byte[0];
 		public string text => Ready() && body != null ? Encoding.UTF8.GetString(body) : "";
 
 		public WWW(string url) { Start(url, null); }
@@ -39,7 +36,6 @@ namespace UnityEngine
 
 		void Start(string u, HttpContent content)
 		{
-			url = u;
 			TaskCompletionSource finished = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
 			lock (pending) pending.Add(finished.Task);
 			Task.Run(async () =>
@@ -85,7 +81,6 @@ namespace UnityEngine
 			if (sb.Length > 0) sb.Append('&');
 			sb.Append(WebUtility.UrlEncode(fieldName)).Append('=').Append(WebUtility.UrlEncode(value ?? ""));
 		}
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
 		public byte[] data => Encoding.UTF8.GetBytes(sb.ToString());
 	}
@@ -111,7 +106,7 @@ namespace UnityEngine
 			for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
 				foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					JsonPropertyInfo p = ti.CreateJsonPropertyInfo(f.FieldType, f.Name);
 					FieldInfo fi = f;
 					p.Get = o => fi.GetValue(o) ?? Empty(fi.FieldType);
@@ -144,7 +139,7 @@ namespace UnityEngine
 
 		static string FilePath => Path.Combine(EngineHost.PersistentDataPath, "PlayerPrefs.json");
 
-		// File shape: { "key": { "int": 1 } | { "float": 0.5 } | { "string": "s" } }; the three kinds stay apart as in Unity.
+		// File shape: { "key": { "int": 1 } | { "string": "s" } }; the two kinds stay apart as in Unity.
 		static Dictionary<string, object> Prefs
 		{
 			get
@@ -156,32 +151,23 @@ namespace UnityEngine
 				if (File.Exists(f))
 					foreach (KeyValuePair<string, Dictionary<string, JsonElement>> kv in JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, JsonElement>>>(File.ReadAllText(f)))
 						foreach (KeyValuePair<string, JsonElement> v in kv.Value)
-							prefs[kv.Key] = v.Key == "int" ? v.Value.GetInt32() : v.Key == "float" ? v.Value.GetSingle() : (object)v.Value.GetString();
+							prefs[kv.Key] = v.Key == "int" ? v.Value.GetInt32() : (object)v.Value.GetString();
 				return prefs;
 			}
 		}
 
-		static T Get<T>(string key, T defaultValue) => Prefs.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 		static void Set(string key, object v) { Prefs[key] = v; Save(); }
 
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
-		public static string GetString(string key) => Get(key, "");
-		public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
-		public static int GetInt(string key) => Get(key, 0);
-		public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-		public static float GetFloat(string key) => Get(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
+		public static string GetString(string key) => Prefs.TryGetValue(key, out object v) && v is string s ? s : "";
 
 		public static void Save()
 		{
 			Dictionary<string, Dictionary<string, object>> o = new Dictionary<string, Dictionary<string, object>>();
 			foreach (KeyValuePair<string, object> kv in Prefs)
-				o[kv.Key] = new Dictionary<string, object> { { kv.Value is int ? "int" : kv.Value is float ? "float" : "string", kv.Value } };
+				o[kv.Key] = new Dictionary<string, object> { { kv.Value is int ? "int" : "string", kv.Value } };
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(o));
 		}

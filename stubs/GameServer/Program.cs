@@ -10,20 +10,15 @@ namespace GameServer
         {
             int port = 8080;
             string version = "1.09", data = null;
-            for (int i = 0; i + 1 < args.Length; i += 2)
+            for (int i = 0; i < args.Length; i += 2)
             {
-                switch (args[i])
+                switch (i + 1 < args.Length ? args[i] : "")
                 {
                     case "--port": port = int.Parse(args[i + 1]); break;
                     case "--version": version = args[i + 1]; break;
                     case "--data": data = args[i + 1]; break;
                     default: Console.Error.WriteLine("usage: GameServer [--port N] [--version V] [--data FILE]"); return 2;
                 }
-            }
-            if (args.Length % 2 != 0)
-            {
-                Console.Error.WriteLine("usage: GameServer [--port N] [--version V] [--data FILE]");
-                return 2;
             }
             Server server = Server.Start(port, version, data);
             Console.WriteLine("game server at " + server.Url + " version " + version + (data != null ? " data " + data : ""));

@@ -235,8 +235,8 @@ public static class IntroScene
 		TankProducts(p);
 	}
 
-	// The tank products (one toggle group): a free one and two to buy, each with its buy button, sold mark, select
-	// toggle and selected mark.
+	// The tank products (one toggle group): two free ones and one to buy, each with its buy button, sold mark,
+	// select toggle and selected mark.
 	static void TankProducts(Transform shopPanel)
 	{
 		ToggleGroup group = Ui.Obj("TankProducts", shopPanel).AddComponent<ToggleGroup>();
@@ -246,7 +246,7 @@ public static class IntroScene
 			IAPProduct product = t.gameObject.AddComponent<IAPProduct>();
 			product.id = "tank" + i;
 			product.value = i;
-			product.buyable = i > 0;
+			product.buyable = i == 2;
 			product.buyButton = Ui.Btn("BuyTank" + i, t, product.Purchase).gameObject;
 			product.sold = Ui.Label("SoldTank" + i, t, "보유 중").gameObject;
 			product.sold.SetActive(false);

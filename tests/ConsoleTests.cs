@@ -233,27 +233,24 @@ public class ConsoleTests
 	}
 
 	[Fact]
-	public void AnOwnedProductHidesItsBuyButtonAndSelectingOneDeselectsTheOthersAndIsStoredEncrypted()
+	public void AFreeProductHidesItsBuyButtonAndSelectingOneDeselectsTheOthersAndIsStoredEncrypted()
 	{
 		TestGame.SignIn();
-		// The store's part, as a test's own call: tank2 is owned.
-		PlayerPrefs.SetInt(Encryptor.Encrypt("tank2"), 1);
 		TestGame.Run("click ShopButton");
 		Assert.Null(TestGame.Find("BuyTank0"));
-		Assert.NotNull(TestGame.Find("BuyTank1"));
-		Assert.Null(TestGame.Find("BuyTank2"));
-		Assert.NotNull(TestGame.Find("SoldTank2"));
+		Assert.Null(TestGame.Find("BuyTank1"));
+		Assert.NotNull(TestGame.Find("BuyTank2"));
 
-		TestGame.Run("click SelectTank0", "click SelectTank2");
-		Assert.NotNull(TestGame.Find("SelectedTank2"));
+		TestGame.Run("click SelectTank0", "click SelectTank1");
+		Assert.NotNull(TestGame.Find("SelectedTank1"));
 		Assert.Null(TestGame.Find("SelectedTank0"));
-		Assert.NotNull(TestGame.Find("SelectTank0"));
 		string stored = PlayerPrefs.GetString("TM_activeTank");
-		Assert.NotEqual("2", stored);
-		Assert.Equal("2", Encryptor.Decrypt(stored));
+		Assert.NotEqual("1", stored);
+		Assert.Equal("1", Encryptor.Decrypt(stored));
 
-		TestGame.Run("click SelectTank1");
+		// A product still for sale (nothing here buys it) cannot be selected.
+		TestGame.Run("click SelectTank2");
 		Assert.Equal(stored, PlayerPrefs.GetString("TM_activeTank"));
-		Assert.NotNull(TestGame.Find("SelectedTank2"));
+		Assert.NotNull(TestGame.Find("SelectedTank1"));
 	}
 }

@@ -46,9 +46,7 @@ public class AccountTests
 		other.Stop();
 		TestGame.Start(other.Url);
 		TestGame.Run("touch");
-		Assert.Equal("연결 오류.", Message);
-		TestGame.Run("click OkButton");
-		Assert.True(EngineHost.QuitRequested);
+		TestGame.ConnectionErrorExitsOnOk();
 	}
 
 	[Fact]
@@ -92,9 +90,7 @@ public class AccountTests
 		own.Stop();
 		Facebook.FacebookLogin.DeviceAccount = NewId("fb");
 		TestGame.Run("click FacebookButton");
-		Assert.Equal("연결 오류.", Message);
-		TestGame.Run("click OkButton");
-		Assert.True(EngineHost.QuitRequested);
+		TestGame.ConnectionErrorExitsOnOk();
 	}
 
 	[Fact]

@@ -166,9 +166,7 @@ public class RoomTests
 		Assert.Null(Message);
 		Assert.NotNull(TestGame.Find("LoadingWindow"));
 		TestGame.Run("wait 1");
-		Assert.Equal("연결 오류.", Message);
-		TestGame.Run("click OkButton");
-		Assert.True(EngineHost.QuitRequested);
+		TestGame.ConnectionErrorExitsOnOk();
 	}
 
 	[Fact]

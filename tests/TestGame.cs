@@ -124,6 +124,14 @@ public static class TestGame
 
 	public static string Message => Find<UnityEngine.UI.Text>("MessageText")?.text;
 
+	// The code's own connection-error message is up, and its OK quits the game.
+	public static void ConnectionErrorExitsOnOk()
+	{
+		Xunit.Assert.Equal("연결 오류.", Message);
+		Run("click OkButton");
+		Xunit.Assert.True(EngineHost.QuitRequested);
+	}
+
 	public static string Screen => Host.Show();
 
 	public static GameObject Find(string name) => Ui.Find(name);

@@ -30,6 +30,7 @@ public class Http_SignUp : HttpBase
         {
             dmAccountDataManager.instance.loginOrder = HttpMgr.GetConvertInt( _data, "login_order" );
             UIMain.GetInstance().SetTitleNickName();
+            dmShopScript.instance.RedrawShopWithAccountData();
         }
         else
         {

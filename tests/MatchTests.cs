@@ -229,10 +229,19 @@ public class MatchTests
 		TestGame.Run("cmd ChangeMaxScore 1");
 		for (int i = 0; i < 10; i++)
 			Shot(1, 2);
+		TestGame.Run("wait 1");
 		Assert.Equal("TEAM <color=#3C8CFF>Blue</color> WINS!", Text("GameOverText"));
 		Assert.False(PhotonNetwork.room.IsOpen);
 		Assert.False(GameManager.GetInstance().localPlayer.enabled);
 		Assert.False(Hud.joystick[0].visible);
+		TestGame.Run("wait 4");
+		Assert.NotNull(TestGame.Find("GameOverMenu"));
+
+		// The master's clock does not end the match a second time: the reward is paid once.
+		TestGame.Run("wait 600");
+		TestGame.SignIn(GooglePlayConnection.DeviceAccount);
+		dmAccountDataManager a = dmAccountDataManager.instance;
+		Assert.Equal(new[] { 100, 10, 1 }, new[] { (int)a.coin, (int)a.exp, (int)a.totalrecord });
 	}
 
 	[Fact]
@@ -289,7 +298,8 @@ public class MatchTests
 	[Fact]
 	public void TheRespawnPanelChangesTheCharacterAndEscapeOffersTheWayOut()
 	{
-		Enter();
+		// The cash character is bought first: only owned characters are offered.
+		Enter(beforeRoom: () => TestGame.Run("cmd SetCash 300", "click ShopButton", "click Item0_2", "click BuyButton", "click BuyCompleteOkButton", "click ShopExitButton"));
 		Play();
 		TestGame.Run("cmd SetHealth 1");
 		Shot(2, 1);

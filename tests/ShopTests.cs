@@ -173,17 +173,24 @@ public class ShopTests
 	[Fact]
 	public void OwnedCharactersFreeTheRespawnPanelButtons()
 	{
-		SignIn(NewAccount(), "cmd SetCash 300", "click ShopButton", "click Item0_2", "click BuyButton", "click BuyCompleteOkButton", "click ShopExitButton",
-			"click CreateRoomButton", "click MakeRoomButton");
-		Assert.True(EngineHost.RunUntil(() => GameManager.GetInstance() != null));
-		GameObject panel = GameManager.GetInstance().ui.respawningPanel;
-		panel.SetActive(true);
-		RespawnScript respawn = panel.GetComponent<RespawnScript>();
+		// A new account that never opened the shop is offered only the free character.
+		Assert.Equal(new[] { true, false, false }, RespawnButtons(NewAccount()).CharacterButtons.Select(b => b.interactable));
+		RespawnScript respawn = RespawnButtons(NewAccount(), "cmd SetCash 300", "click ShopButton", "click Item0_2", "click BuyButton", "click BuyCompleteOkButton", "click ShopExitButton");
 		Assert.Equal(new[] { true, false, true }, respawn.CharacterButtons.Select(b => b.interactable));
 		Color chosen;
 		ColorUtility.TryParseHtmlString("#CAC6F8FF", out chosen);
 		Assert.Equal(chosen, respawn.CharacterButtons[0].GetComponent<Image>().color);
 		Assert.Equal(Color.white, respawn.CharacterButtons[2].GetComponent<Image>().color);
+	}
+
+	// Signs in, runs the setup, creates a room and opens its respawn panel.
+	static RespawnScript RespawnButtons(string account, params string[] setup)
+	{
+		SignIn(account, setup.Concat(new[] { "click CreateRoomButton", "click MakeRoomButton" }).ToArray());
+		Assert.True(EngineHost.RunUntil(() => GameManager.GetInstance() != null));
+		GameObject panel = GameManager.GetInstance().ui.respawningPanel;
+		panel.SetActive(true);
+		return panel.GetComponent<RespawnScript>();
 	}
 
 	[Fact]

@@ -511,7 +511,7 @@ namespace TanksMP
                 if (GameManager.GetInstance().IsGameOver())
                 {
                     PhotonNetwork.room.IsOpen = false;
-                    photonView.RPC("RpcGameOver", PhotonTargets.All, teamIndex);
+                    PhotonNetwork.room.SetGameState(GameStateForMaster.GameResult);
                 }
                 else
                 {

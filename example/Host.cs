@@ -142,6 +142,8 @@ public static class Host
 		Collider col = null;
 		if (other != null && (col = Ui.Find<Collider>(other)) == null)
 			return "no active collider " + other;
+		if (col != null && (!col.enabled || go.GetComponent<Collider>() is Collider own && !own.enabled))
+			return "no contact: a collider is disabled";
 		PhotonView view = go.GetComponent<PhotonView>();
 		PhotonHost.ActAs(view != null && view.owner != null ? view.owner : PhotonHost.Local, () => go.SendMessage(method, col));
 		return "";

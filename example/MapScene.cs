@@ -94,7 +94,8 @@ public static class MapScene
 
 	// On another player's tank: what that player's own device does with it where the others see it. It answers the
 	// round reset (its player turns human again, its tank resets), sets its health and, in the zombie mode, its
-	// revealer's faction and range whenever its values reset, and brings it back after the respawn time.
+	// revealer's faction and range whenever its values reset, brings it back after the respawn time and gives a
+	// human its kills for a human win.
 	sealed class OtherDevice : MonoBehaviour
 	{
 		Player p;
@@ -103,6 +104,20 @@ public static class MapScene
 		{
 			p = GetComponent<Player>();
 			PhotonNetwork.OnEventCall += OnEvent;
+			NetworkManagerCustom network = NetworkManagerCustom.GetInstance();
+			if (network.GetComponent<RoundOver>() == null)
+				network.gameObject.AddComponent<RoundOver>();
+		}
+
+		// Beside NetworkManagerCustom, whose view carries the round's end to every device.
+		sealed class RoundOver : MonoBehaviour
+		{
+			[PunRPC] void RPC_ZombieRoundOver(bool isZombieWin)
+			{
+				foreach (OtherDevice d in FindObjectsOfType<OtherDevice>())
+					if (!isZombieWin && !d.p.GetView().GetIsZombie())
+						PhotonHost.ActAs(d.p.GetView().owner, () => d.p.GetView().AddKill(3));
+			}
 		}
 
 		void OnDestroy()

@@ -203,7 +203,8 @@ public class MatchTests
 	{
 		Enter();
 		Play();
-		for (int i = 0; i < 10; i++)
+		// The tenth shot kills; the two after it reach a dead tank, whose disabled collider takes no hit.
+		for (int i = 0; i < 12; i++)
 			Shot(1, 2);
 		TestGame.Run("cmd SetTime", "wait 3");
 		Assert.Equal("TEAM <color=#3C8CFF>Blue</color> WINS!", Text("GameOverText"));

@@ -121,6 +121,13 @@ public class RoomTests
 		TestGame.Run("wait 1");
 		Assert.Equal("방하나", Room.Name);
 		Assert.Equal(2, Room.PlayerCount);
+
+		// The room's match runs as in a room of one's own: the team choice, the own tank, then the clock.
+		TestGame.Run("click BlueTeamButton", "wait 1");
+		Assert.NotNull(TestGame.Find("ScorePanel"));
+		Assert.Same(TestGame.Tank(2), GameManager.GetInstance().localPlayer);
+		TestGame.Play("join 민수 red");
+		Assert.NotEqual("10:00", TestGame.Find<UnityEngine.UI.Text>("TimeText").text);
 	}
 
 	// The room fills, closes or vanishes between the list and the join; none leaves a pending timeout behind.

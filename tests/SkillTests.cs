@@ -245,7 +245,7 @@ public class SkillTests
 		TestGame.Run("cmd ChangeToZombie true", "cmd SetRoundTime", "wait 2");
 		Assert.Equal("Human Win.", Hud.roundWinnerText.text);
 		Assert.Equal(new[] { 1, 0 }, PhotonNetwork.room.GetScore());
-		Assert.Equal(0, Tank(1).GetView().GetKill());
+		Assert.Equal(new[] { 0, 3, 3 }, new[] { 1, 2, 3 }.Select(a => Tank(a).GetView().GetKill()));
 
 		Turn(2);
 		TestGame.Run("leave Bob", "wait 1");

@@ -548,6 +548,12 @@ public static class PhotonHost
 			return;
 		}
 		Enter(me, r);
+		// The other players run no scripts, so the master client's part falls to the local client.
+		if (me == local && r.master != local)
+		{
+			r.master = local;
+			Later(r, () => Bc("OnMasterClientSwitched", local));
+		}
 		Tell(me, "OnJoinedRoom");
 		if (me == local)
 			foreach (Room.Cached c in r.cache.ToList()) Later(r, () => { if (r.cache.Contains(c)) c.run(); });

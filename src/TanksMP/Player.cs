@@ -1060,13 +1060,6 @@ namespace TanksMP
             GetComponent<BoxCollider>().enabled = true;
             healthSlider.gameObject.SetActive(true);
         }
-
-        [PunRPC]
-        protected void RpcGameOver(int teamIndex)
-        {
-            Debug.Log("RpcGameOver player");
-            GameManager.GetInstance().DisplayGameOver(teamIndex);
-        }
         #endregion
 
         public GameMode GetMode()

@@ -31,10 +31,8 @@ public class RoomTests
 		finally { Environment.SetEnvironmentVariable("GAME_PHOTON_UNREACHABLE", null); }
 		Assert.False(PhotonNetwork.connected);
 		Assert.Null(TestGame.Find("LoadingWindow"));
-		Assert.Equal("연결 오류.", Message);
 		Assert.False(EngineHost.QuitRequested);
-		TestGame.Run("click OkButton");
-		Assert.True(EngineHost.QuitRequested);
+		TestGame.ConnectionErrorExitsOnOk();
 	}
 
 	[Fact]

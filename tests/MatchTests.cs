@@ -99,6 +99,17 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void TheMatchStartsAndCountsWhileTheMasterStillChoosesItsTeam()
+	{
+		Enter(null);
+		Play("join Bob red", "join Carl blue");
+		int t = PhotonNetwork.room.GetTime();
+		TestGame.Run("wait 3", "click RedTeamButton", "wait 1");
+		Assert.InRange(t - PhotonNetwork.room.GetTime(), 3, 5);
+		Assert.Same(Tank(1), GameManager.GetInstance().localPlayer);
+	}
+
+	[Fact]
 	public void TheJoystickMovesTheTankAndAttackAimsAtTheNearestEnemyInRange()
 	{
 		Enter();
@@ -196,6 +207,14 @@ public class MatchTests
 		Assert.Equal(new[] { 0, 1 }, new[] { Tank(3).GetView().GetKill(), Tank(3).GetView().GetAssist() });
 		Assert.Equal(1, Tank(2).GetView().GetDeath());
 		Assert.Equal("1", Hud.assist[1].text);
+
+		// An attacker stays on my own list for a second, though the match start reset my tank once more.
+		TestGame.Run("join Dan red", "send Tank(Clone)_4 Ani_Fire_Event");
+		Host.Apply("send Bullet(Clone) OnTriggerEnter Tank(Clone)_1");
+		Tank(1).GetView().SetHealth(1);
+		TestGame.Run("send Tank(Clone)_2 Ani_Fire_Event", "wait 0.2");
+		Host.Apply("send Bullet(Clone) OnTriggerEnter Tank(Clone)_1");
+		Assert.Equal(1, Tank(4).GetView().GetAssist());
 	}
 
 	[Fact]

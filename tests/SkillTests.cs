@@ -250,9 +250,8 @@ public class SkillTests
 		Turn(2);
 		TestGame.Run("leave Bob", "wait 1");
 		Assert.Equal("Human Win.", Hud.roundWinnerText.text);
-		// Each of the several "player number changed" events a leave raises ends the round again (left as written).
-		Assert.True(PhotonNetwork.room.GetScore()[0] >= 2);
-		Assert.True(Tank(1).GetView().GetKill() >= 3);
+		Assert.Equal(new[] { 2, 0 }, PhotonNetwork.room.GetScore());
+		Assert.Equal(3, Tank(1).GetView().GetKill());
 	}
 
 	[Fact]

@@ -49,6 +49,7 @@ namespace TanksMP
 
         private void OnDestroy()
         {
+            PhotonNetwork.OnEventCall -= this.OnPhotonRaiseEvent;
             if (isDueToLeftRoom) // 방을나가서 강제 착탄이면 : '포톤과 연결을 끊는다'
             {
                 Debug.Log("그냥 종료되서 OnDestroy");
@@ -366,7 +367,7 @@ namespace TanksMP
                 }
                 else if (PhotonNetwork.room.GetMode() == 1 && GameManager.GetInstance().CheckIsThereNoZombie() == true)
                 {
-                    if (PhotonNetwork.room.GetStartTime() == dmTimeCode.hideAndStopTime)
+                    if (PhotonNetwork.room.GetStartTime() == dmTimeCode.hideAndStopTime && PhotonNetwork.room.GetRoundTime() != dmTimeCode.hideAndStopTime)
                     {
                         // 타임 관련한 로직이 이리저리 꼬여있다. 하지만 작업의 편의상 아래와 같이 진행한다.
                         if (PhotonNetwork.room.GetGameState() > GameStateForMaster.SayGameStart)
@@ -726,7 +727,8 @@ namespace TanksMP
                     
                     if (PhotonNetwork.room.GetMode() == 0)
                     {
-                        GameManager.GetInstance().localPlayer.ResetPosition();
+                        if (GameManager.GetInstance().localPlayer != null)
+                            GameManager.GetInstance().localPlayer.ResetPosition();
                         GameManager.GetInstance().ui.roundTimeText.enabled = false;
                         GameManager.GetInstance().ui.startTimeText.enabled = false;
                     }
@@ -840,7 +842,8 @@ namespace TanksMP
             if (isZombieWin == false)
             {
                 GameManager.GetInstance().ui.roundWinnerText.text = "Human Win.";
-                PhotonNetwork.room.AddScore(0);
+                if (PhotonNetwork.isMasterClient == true)
+                    PhotonNetwork.room.AddScore(0);
                 if (GameManager.GetInstance().localPlayer != null)
                 {
                     if (GameManager.GetInstance().localPlayer.GetView().GetIsZombie() == false)
@@ -852,7 +855,8 @@ namespace TanksMP
             else
             {
                 GameManager.GetInstance().ui.roundWinnerText.text = "Zombie Win.";
-                PhotonNetwork.room.AddScore(1);
+                if (PhotonNetwork.isMasterClient == true)
+                    PhotonNetwork.room.AddScore(1);
             }
 
             yield return Timing.WaitForSeconds(3f);
@@ -929,7 +933,8 @@ namespace TanksMP
             int outPlayerOrder = player.GetOrder();
 
             Timing.RunCoroutine(_roomUpdateProgress(outPlayerTeam, outPlayerOrder));
-            PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
+            if (PhotonNetwork.isMasterClient == true)
+                PerformPhotonRaiseEvent(RaiseEventCode.PlayerEnterOrExitEvent);
         }
 
         IEnumerator<float> _roomUpdateProgress(int outPlayerTeam, int outPlayerOrder)

@@ -414,6 +414,7 @@ namespace TanksMP
                     if (assistList[i].time <= 0)
                     {
                         assistList.Remove(assistList[i]);
+                        i--;
                     }
                 }
             }
@@ -706,20 +707,22 @@ namespace TanksMP
 
         private void activateCoroutineGroup()
         {
-            Timing.RunCoroutine(_AttackRoutine().CancelWith(gameObject));
-            Timing.RunCoroutine(_Hud_control().CancelWith(gameObject));
+            string tag = "CoroutineGroup" + photonView.viewID; // a respawn starts the group again, so the old one ends first
+            Timing.KillCoroutines(tag);
+            Timing.RunCoroutine(_AttackRoutine().CancelWith(gameObject), tag);
+            Timing.RunCoroutine(_Hud_control().CancelWith(gameObject), tag);
             if (GetMode() == GameMode.Debug)
             {
-                Timing.RunCoroutine(_GetTargetRoutine().CancelWith(gameObject));
+                Timing.RunCoroutine(_GetTargetRoutine().CancelWith(gameObject), tag);
             }
             if (GetMode() == GameMode.Zombie)
             {
-                Timing.RunCoroutine(_GetTargetRoutineForZombieMode().CancelWith(gameObject));
+                Timing.RunCoroutine(_GetTargetRoutineForZombieMode().CancelWith(gameObject), tag);
             }
-            Timing.RunCoroutine(_assistListControl().CancelWith(gameObject));
+            Timing.RunCoroutine(_assistListControl().CancelWith(gameObject), tag);
             if (GetMode() == GameMode.Zombie)
             {
-                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject));
+                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject), tag);
             }
         }
 
@@ -766,7 +769,7 @@ namespace TanksMP
 
         public void PlayerDisconnectedEvent()
         {
-            if (PhotonNetwork.isMasterClient)
+            if (PhotonNetwork.isMasterClient && photonView.isMine)
                 PlayerNumberChangedEvent();
         }
 
@@ -1521,7 +1524,7 @@ namespace TanksMP
         public void Debug_ChangeThisPlayerToZombie(bool b)
         {
             GetView().SetIsZombie(b);
-            ChangeThisPlayerToZombie(true);
+            ChangeThisPlayerToZombie(b);
         }
 
         //!player info_player and view reset Function. Complex.
@@ -1570,7 +1573,8 @@ namespace TanksMP
             ResetSkillValues();
             if (GetMode() == GameMode.Zombie)
             {
-                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject));
+                Timing.KillCoroutines("Revealer" + photonView.viewID);
+                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject), "Revealer" + photonView.viewID);
             }
 
             if (photonView.isMine)

@@ -20,6 +20,7 @@ namespace MovementEffects
 			public Routine waitFor;
 			public int frame;
 			public bool done;
+			public string tag;
 		}
 
 		static Timing runner;
@@ -40,9 +41,9 @@ namespace MovementEffects
 			}
 		}
 
-		public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
+		public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, string tag = null)
 		{
-			Routine r = new Routine { body = coroutine };
+			Routine r = new Routine { body = coroutine, tag = tag };
 			Runner.routines.Add(r);
 			Step(r);
 			return new CoroutineHandle { routine = r };
@@ -65,6 +66,14 @@ namespace MovementEffects
 			if (runner == null) return;
 			foreach (Routine r in runner.routines) r.done = true;
 			runner.routines.Clear();
+		}
+
+		// Ends the coroutines run with this tag.
+		public static void KillCoroutines(string tag)
+		{
+			if (runner == null) return;
+			foreach (Routine r in runner.routines)
+				if (r.tag == tag) r.done = true;
 		}
 
 		static void Step(Routine r)

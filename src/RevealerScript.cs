@@ -20,6 +20,8 @@ public class RevealerScript : MonoBehaviour
         _Revealer = new Revealer(VisionRange, Faction, UpVision, gameObject);
         FogOfWar.RegisterRevealer(_Revealer);
 
+        if (HideObject == null) return;
+
         if (FogOfWar.IsPositionRevealedByFaction(transform.position, FogOfWar.RevealFaction))
         {
             HideObject.SetActive(true);

@@ -107,6 +107,7 @@ public class dmGameConsoleScript : MonoBehaviour
 		if (i < 0 || i > 2)
 		{
 			Debug.Log("범위를 초과하였습니다. [0 - 2]");
+			return;
 		}
 		LODSwitcher[] lods = Resources.FindObjectsOfTypeAll<LODSwitcher>();
 		foreach (LODSwitcher lod in lods)
@@ -150,8 +151,7 @@ public class dmGameConsoleScript : MonoBehaviour
 	[CommandHandler]
 	static void SetMaxPlayer(int v)
 	{
-		GameManager.GetInstance().localPlayer.GetView().SetKill(v);
-		PhotonNetwork.room.MaxPlayers = 3;
+		PhotonNetwork.room.MaxPlayers = (byte)v;
 	}
 	
 	[CommandHandler]

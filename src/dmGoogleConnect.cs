@@ -14,6 +14,12 @@ public class dmGoogleConnect : MonoBehaviour
 		GooglePlayConnection.ActionPlayerDisconnected += OnPlayerDisconnected;
 	}
 
+	void OnDestroy()
+	{
+		GooglePlayConnection.ActionPlayerConnected -= OnPlayerConnected;
+		GooglePlayConnection.ActionPlayerDisconnected -= OnPlayerDisconnected;
+	}
+
 	public void TestConnect(string id)
 	{
 		Debug.Log("테스트 구글 접속");

@@ -59,7 +59,7 @@ public class dmMessageBoxManager : MonoBehaviour
                 minimalMessageBox.SetActive(true);
         }
 
-		if (!hasButton)
+		if (!hasButton && queue.Count == 0) // a message still waiting behind the shown one keeps its OK button
 		{
 					button.gameObject.SetActive(false);			
 		}

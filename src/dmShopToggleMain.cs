@@ -20,6 +20,7 @@ public class dmShopToggleMain : MonoBehaviour
         targetToggle.toggleTransition = Toggle.ToggleTransition.None;//! By default ignore transition!
         targetToggle.onValueChanged.AddListener(OnTargetToggleValueChanged); //! Register at event to change appearance     
         canvasGroup = GetComponent<CanvasGroup>();
+        OnTargetToggleValueChanged(targetToggle.isOn);
     }   
     // Update is called once per frame
     void Update ()

@@ -8,6 +8,7 @@ public class randomAnimationScript : MonoBehaviour {
     // Use this for initialization
     void Start () {
         ani = GetComponent<Animator>();
+        StartCoroutine(animate());
     }
 
     private IEnumerator animate() {

@@ -104,9 +104,10 @@ public class ConsoleTests
 		Assert.StartsWith("Bad argument 'red'", Logged("cmd ChangeEnergyBarColor red"));
 		Assert.Equal("Unknown command: SetCoin", Logged("cmd SetCoin 5"));
 
+		int kills = me.GetView().GetKill();
 		TestGame.Run("cmd SetMaxPlayer 4", "cmd Respawn");
-		Assert.Equal(4, me.GetView().GetKill());
-		Assert.Equal(3, PhotonNetwork.room.MaxPlayers);
+		Assert.Equal(kills, me.GetView().GetKill());
+		Assert.Equal(4, PhotonNetwork.room.MaxPlayers);
 		Assert.NotNull(TestGame.Find("RespawnPanel"));
 		TestGame.Run("wait 5");
 		Assert.Null(TestGame.Find("RespawnPanel"));

@@ -212,5 +212,9 @@ public class RoomTests
 		Assert.Contains("영희 님이 나갔습니다.", chat);
 		Assert.Contains("[철수] 메뉴 인사", chat);
 		Assert.DoesNotContain("방 인사", chat);
+
+		// The connection then drops: the menu left behind in the room's scene shows no error of its own.
+		EngineHost.Broadcast("OnConnectionFail", DisconnectCause.ExceptionOnConnect);
+		TestGame.ConnectionErrorExitsOnOk();
 	}
 }

@@ -67,7 +67,7 @@ namespace GameDataEditor
         public GDECharacterListSchemaData ShallowClone()
         {
             GDECharacterListSchemaData shallowClone = new GDECharacterListSchemaData(Guid.NewGuid().ToString());
-            shallowClone.characterList = new List<GDECharacterData>(characterList);
+            shallowClone.characterList = characterList == null ? null : new List<GDECharacterData>(characterList);
             shallowClone.Set_characterList();
             
             return shallowClone;

@@ -93,7 +93,7 @@ namespace TanksMP
 		{
 			// A closed room forces the exit panel shut before Escape is read, so it cannot be
 			// reopened until the room is open again.
-			if(!PhotonNetwork.room.IsOpen && exitGamePanel.activeInHierarchy)
+			if(PhotonNetwork.room != null && !PhotonNetwork.room.IsOpen && exitGamePanel.activeInHierarchy)
 			{
 				exitGamePanel.SetActive(false);
 			}

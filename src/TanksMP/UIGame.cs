@@ -222,7 +222,8 @@ namespace TanksMP
         public void showKillMessage(string giverName, string receiverName)
         {
             string message = "[" + giverName + "]<color=red> => </color>" + "[" + receiverName + "]";
-            // Started by name, so StopCoroutine with the same string can cancel it.
+            // Started by name, so StopCoroutine with the same string cancels the last message's clearing.
+            StopCoroutine("showKillMessageCo");
             StartCoroutine("showKillMessageCo", message);
         }
 

@@ -556,6 +556,11 @@ public class UIMain : MonoBehaviour
         NetworkManagerCustom.DM_Connect();
 	}
 
+	void OnDestroy()
+	{
+        NetworkManagerCustom.connectionFailedEvent -= OnConnectionError;
+	}
+
 	public void EnterRoom(){
         // Player properties are copied from the account even when no room ends up selected.
         NetworkManagerCustom.GetInstance().SetPlayerPropsFromAccountData();
@@ -572,6 +577,7 @@ public class UIMain : MonoBehaviour
         if(selectedToggle.GetComponent<roomInfo>().password == "@None")
         {
 			loadingWindow.SetActive(true);
+            timeoutCoroutine = StartCoroutine(HandleTimeout());
 
             selectedToggle.GetComponent<roomInfo>().EnterRoom();
         }

@@ -150,11 +150,12 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			MethodInfo m = EngineHost.Method(GetType(), methodName, value == null ? 0 : 1);
-			if (m != null && EngineHost.Call(this, m, value == null ? new object[0] : new[] { value }) is IEnumerator e) return EngineHost.StartRoutine(this, e);
+			if (m != null && EngineHost.Call(this, m, value == null ? new object[0] : new[] { value }) is IEnumerator e) { Coroutine c = EngineHost.StartRoutine(this, e); c.method = methodName; return c; }
 			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 			return null;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopCoroutine(string methodName) { foreach (Coroutine c in EngineHost.routines) if (c.owner == this && c.method == methodName) c.done = true; }
 		public void StopAllCoroutines() { foreach (Coroutine c in EngineHost.routines) if (c.owner == this) c.done = true; }
 
 		public void Invoke(string methodName, float time) => EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time });
@@ -172,6 +173,7 @@ namespace UnityEngine
 		internal double until;
 		internal int frame;
 		internal bool done;
+		internal string method;
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction

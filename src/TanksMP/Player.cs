@@ -722,8 +722,16 @@ namespace TanksMP
             Timing.RunCoroutine(_assistListControl().CancelWith(gameObject), tag);
             if (GetMode() == GameMode.Zombie)
             {
-                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject), tag);
+                RestartRevealerControl();
             }
+        }
+
+        // One visibility loop per tank: a start or reset ends the running one before starting it again.
+        private void RestartRevealerControl()
+        {
+            string tag = "Revealer" + photonView.viewID;
+            Timing.KillCoroutines(tag);
+            Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject), tag);
         }
 
         public PhotonView GetView()
@@ -1573,8 +1581,7 @@ namespace TanksMP
             ResetSkillValues();
             if (GetMode() == GameMode.Zombie)
             {
-                Timing.KillCoroutines("Revealer" + photonView.viewID);
-                Timing.RunCoroutine(_RevealerObjectVisibleControl().CancelWith(gameObject), "Revealer" + photonView.viewID);
+                RestartRevealerControl();
             }
 
             if (photonView.isMine)

@@ -8,15 +8,15 @@ public class SkillIronCannon : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        foreach ( GameObject inst in lasers) 
-            inst.transform.DOScale( new Vector3(7, 50, 7), 0.1f).SetEase(Ease.Linear).OnComplete<Tweener>(LaserBegin);
+        foreach ( GameObject laser in lasers) 
+            laser.transform.DOScale( new Vector3(7, 50, 7), 0.1f).SetEase(Ease.Linear).OnComplete(LaserBegin);
       
     }
 
     void LaserBegin() {
-        foreach (GameObject inst in lasers)
+        foreach (GameObject laser in lasers)
         {
-            inst.transform.DOLocalMove(Vector3.zero, 1.3f).SetEase(Ease.InSine).OnComplete<Tweener>(DestroySelf);
+            laser.transform.DOLocalMove(Vector3.zero, 1.3f).SetEase(Ease.InSine).OnComplete(DestroySelf);
             transform.DORotate(new Vector3(0, 3000, 0), 3, RotateMode.WorldAxisAdd).SetEase(Ease.InSine);
 
         }  
@@ -25,16 +25,16 @@ public class SkillIronCannon : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-        foreach ( GameObject inst in lasers) {
-            inst.transform.rotation = Quaternion.Euler(0, 90, 0);
+        foreach ( GameObject laser in lasers) {
+            laser.transform.rotation = Quaternion.Euler(0, 90, 0);
         }
     }
 
 
     void DestroySelf() {
-        foreach( GameObject inst in lasers)
+        foreach( GameObject laser in lasers)
         {
-            inst.SetActive(false);
+            laser.SetActive(false);
 
             Camera.main.transform.GetComponent<TanksMP.FollowTarget>().DoShake(TanksMP.ShakePattern.Sphere, 1f,0.05f);
         }

@@ -53,7 +53,7 @@ public class dmMinimapScript : MonoBehaviour {
         if (isFirst)
         {
             isFirst = false;
-            centerPoint = Instantiate(myPoint_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity) as RectTransform;
+            centerPoint = Instantiate(myPoint_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity);
             centerPoint.transform.SetParent(transform);
 
             centerPoint.transform.localPosition = Vector2.zero;
@@ -204,15 +204,15 @@ public class dmMinimapScript : MonoBehaviour {
 		otherPoints.Clear();
 		otherGameObject.Clear();
         myTeamIndex = getTeam(player.gameObject);
-        foreach (TanksMP.Player go in (UnityEngine.Object.FindObjectsOfType(typeof(TanksMP.Player)) as TanksMP.Player[]))
+        foreach (TanksMP.Player otherPlayer in (UnityEngine.Object.FindObjectsOfType(typeof(TanksMP.Player)) as TanksMP.Player[]))
         {
-            if (go.gameObject == player.gameObject)
+            if (otherPlayer.gameObject == player.gameObject)
                 continue;
-            otherGameObject.Add(go.gameObject);
+            otherGameObject.Add(otherPlayer.gameObject);
         }
         for (int i = 0; i < otherGameObject.Count; i++)
         {
-            RectTransform thisOtherPoint = Instantiate(point_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity) as RectTransform;
+            RectTransform thisOtherPoint = Instantiate(point_Inst, new Vector3(0f, 0f, 0f), Quaternion.identity);
             thisOtherPoint.transform.SetParent(transform);
             thisOtherPoint.transform.localPosition = Vector2.zero;
             thisOtherPoint.transform.localPosition = new Vector2(0f, 0f);

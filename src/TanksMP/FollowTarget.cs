@@ -101,11 +101,11 @@ namespace TanksMP
 
             }
 
-            Vector3 vec = target.position;
-            vec -= Vector3.right * Mathf.Abs(distance);
-            vec.y = target.position.y + Mathf.Abs(height);
+            Vector3 cameraPosition = target.position;
+            cameraPosition -= Vector3.right * Mathf.Abs(distance);
+            cameraPosition.y = target.position.y + Mathf.Abs(height);
 
-            transform.position = vec;
+            transform.position = cameraPosition;
 
             transform.LookAt(target);
 

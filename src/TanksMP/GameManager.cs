@@ -156,10 +156,9 @@ namespace TanksMP
 			var spawnPoint = spawn.GetComponent<BoxCollider>();
 			if(spawnPoint != null)
 			{
-				var center = spawnPoint.transform.position;
 				// Height stays at the spawn point's own y, and only x and z are randomized inside
 				// the collider bounds.
-				spawnPosition.y = center.y;
+				spawnPosition.y = spawnPoint.transform.position.y;
 
 				// At most 10 draws; if none lands inside the bounds, the last draw is returned
 				// anyway.
@@ -182,21 +181,21 @@ namespace TanksMP
 		public bool CheckIsThereNoZombie()
 		{
 			Player[] pList = FindObjectsOfType(typeof(Player)) as Player[];
-			bool isThere = true;
+			bool noZombie = true;
 			foreach (Player p in pList)
 			{
 				if (p.GetView().GetIsZombie() )
 				{
-					isThere = false;
+					noZombie = false;
 					break;
 				}
 				else
 				{
-					isThere = true;
+					noZombie = true;
 				}
 			}
 
-			return isThere;
+			return noZombie;
 		}
 
 		/// <summary>
@@ -205,21 +204,21 @@ namespace TanksMP
 		public bool CheckIsZombieRoundOver()
 		{
 			Player[] pList = FindObjectsOfType(typeof(Player)) as Player[];
-			bool isThere = true;
+			bool allZombies = true;
 			foreach (Player p in pList)
 			{
 				if (!p.GetView().GetIsZombie() )
 				{
-					isThere = false;
+					allZombies = false;
 					break;
 				}
 				else
 				{
-					isThere = true;
+					allZombies = true;
 				}
 			}
 
-			return isThere;
+			return allZombies;
 		}
 
 		public bool IsGameOver ()
@@ -254,8 +253,8 @@ namespace TanksMP
 		public void DisplayDeath ( bool skipAd = false )
 		{
 			// Needs localPlayer and its killedBy set, or this throws.
-			Player p = localPlayer.killedBy.GetComponent<Player>();
-			ui.SetDeathText(p.GetView().GetName(), teams[p.GetView().GetTeam()]);
+			Player killer = localPlayer.killedBy.GetComponent<Player>();
+			ui.SetDeathText(killer.GetView().GetName(), teams[killer.GetView().GetTeam()]);
 		}
 
 		public IEnumerator<float> SpawnRoutine ()

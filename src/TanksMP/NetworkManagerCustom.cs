@@ -242,11 +242,11 @@ namespace TanksMP
             Debug.Log("랜덤 방 생성");
 
             PhotonNetwork.automaticallySyncScene = true;
-            string rn = string.Format("Room {0}", Random.Range(0, 9999));
+            string roomName = string.Format("Room {0}", Random.Range(0, 9999));
 
-            ExitGames.Client.Photon.Hashtable roomOption = new ExitGames.Client.Photon.Hashtable()
+            ExitGames.Client.Photon.Hashtable customRoomProps = new ExitGames.Client.Photon.Hashtable()
             {
-                {"GameMode", 0},
+                {"GameMode", RoomMode.Normal},
                 {"time", 600},
                 {"roundtime", dmTimeCode.hideAndStopTime},
                 {"starttime", dmTimeCode.hideAndStopTime},
@@ -263,7 +263,7 @@ namespace TanksMP
             };
             string[] roomPropsInLobby = { "GamePerRounds", "TimeRoom", "LevelName", "RoomState", "PassWord", "isStartConditionReady", "HasStarted", "GameMode", "MapNumber" };
 
-            PhotonNetwork.JoinOrCreateRoom(rn, new RoomOptions() { MaxPlayers = 10, CleanupCacheOnLeave = true, CustomRoomProperties = roomOption, CustomRoomPropertiesForLobby = roomPropsInLobby }, null);
+            PhotonNetwork.JoinOrCreateRoom(roomName, new RoomOptions() { MaxPlayers = 10, CleanupCacheOnLeave = true, CustomRoomProperties = customRoomProps, CustomRoomPropertiesForLobby = roomPropsInLobby }, null);
             Joining = true;
         }
 
@@ -277,19 +277,19 @@ namespace TanksMP
 
         void OnPhotonRaiseEvent(byte eventcode, object content, int senderid)
         {
-            if (0 == eventcode)
+            if ((byte)RaiseEventCode.PlayerEnterEvent == eventcode)
             {
                 Timing.RunCoroutine(_PlayerEnterEvent().CancelWith(base.gameObject));
             }
-            else if (1 == eventcode)
+            else if ((byte)RaiseEventCode.PlayerEnterOrExitEvent == eventcode)
             {
                 Timing.RunCoroutine(_PlayerEnterOrExitEvent().CancelWith(base.gameObject));
             }
-            else if (2 == eventcode)
+            else if ((byte)RaiseEventCode.ResetZombieModeRound == eventcode)
             {
                 Timing.RunCoroutine(_ResetZombieModeRound().CancelWith(base.gameObject));
             }
-            else if (3 == eventcode)
+            else if ((byte)RaiseEventCode.ChangeSomeOneToZombie == eventcode)
             {
                 Timing.RunCoroutine(_ChangeSomeOneToZombie().CancelWith(base.gameObject));
             }
@@ -353,9 +353,9 @@ namespace TanksMP
             int thisClientTeam = GameManager.GetInstance().localPlayer.GetView().GetTeam();
             Player[] playerArray = (FindObjectsOfType(typeof(Player)) as Player[]);
 
-            foreach (Player pr in playerArray)
+            foreach (Player player in playerArray)
             {
-                pr.SetPlayerComponentsColor(thisClientTeam == pr.GetView().GetTeam());
+                player.SetPlayerComponentsColor(thisClientTeam == player.GetView().GetTeam());
             }
 
             yield return Timing.WaitForSeconds(0.1f);
@@ -365,7 +365,7 @@ namespace TanksMP
                 {
                     photonView.RPC("RpcGameOver_NMC", PhotonTargets.AllBufferedViaServer);
                 }
-                else if (PhotonNetwork.room.GetMode() == 1 && GameManager.GetInstance().CheckIsThereNoZombie() == true)
+                else if (PhotonNetwork.room.GetMode() == RoomMode.ZombieSurvival && GameManager.GetInstance().CheckIsThereNoZombie() == true)
                 {
                     if (PhotonNetwork.room.GetStartTime() == dmTimeCode.hideAndStopTime && PhotonNetwork.room.GetRoundTime() != dmTimeCode.hideAndStopTime)
                     {
@@ -408,11 +408,11 @@ namespace TanksMP
                 PhotonNetwork.playerName = dmAccountDataManager.instance.nickname;
             }
 
-            var carr = dmAccountDataManager.instance.currentSelected;
-            PhotonNetwork.player.SetCurrentCharacter(carr[0]);
-            PhotonNetwork.player.SetCurrentRifle(carr[1]);
-            PhotonNetwork.player.SetCurrentPistol(carr[2]);
-            PhotonNetwork.player.SetCurrentSniper(carr[3]);
+            var currentSelected = dmAccountDataManager.instance.currentSelected;
+            PhotonNetwork.player.SetCurrentCharacter(currentSelected[0]);
+            PhotonNetwork.player.SetCurrentRifle(currentSelected[1]);
+            PhotonNetwork.player.SetCurrentPistol(currentSelected[2]);
+            PhotonNetwork.player.SetCurrentSniper(currentSelected[3]);
         }
 
         public override void OnPhotonRandomJoinFailed(object[] codeAndMsg)
@@ -630,11 +630,11 @@ namespace TanksMP
             Timing.RunCoroutine(_TeamChoose());
 
 
-            if ((short)PhotonNetwork.room.GetGameState() > (short)GameStateForMaster.SayGameStart)
+            if (PhotonNetwork.room.GetGameState() > GameStateForMaster.SayGameStart)
             {
                 GameManager.GetInstance().ui.startGameText.text = string.Empty;
             }
-            if (PhotonNetwork.room.GetMode() == 0)
+            if (PhotonNetwork.room.GetMode() == RoomMode.Normal)
             {
                 GameManager.GetInstance().ui.roundTimeText.enabled = false;
                 GameManager.GetInstance().ui.startTimeText.enabled = false;
@@ -707,11 +707,11 @@ namespace TanksMP
                 {
                     if (PhotonNetwork.isMasterClient == true)
                     {
-                        if (PhotonNetwork.room.GetMode() == 0 && PhotonNetwork.room.GetSize()[0] > 0 && PhotonNetwork.room.GetSize()[1] > 0)
+                        if (PhotonNetwork.room.GetMode() == RoomMode.Normal && PhotonNetwork.room.GetSize()[0] > 0 && PhotonNetwork.room.GetSize()[1] > 0)
                         {
                             PhotonNetwork.room.SetGameState(GameStateForMaster.SayGameStart);
                         }
-                        if (PhotonNetwork.room.GetMode() == 1 && (PhotonNetwork.room.GetSize()[0] + PhotonNetwork.room.GetSize()[1]) > 1)
+                        if (PhotonNetwork.room.GetMode() == RoomMode.ZombieSurvival && (PhotonNetwork.room.GetSize()[0] + PhotonNetwork.room.GetSize()[1]) > 1)
                         {
                             PhotonNetwork.room.SetGameState(GameStateForMaster.SayGameStart);
                         }
@@ -725,7 +725,7 @@ namespace TanksMP
                     GameManager.GetInstance().ui.startGameText.text = string.Empty;
                     GameManager.GetInstance().ui.dashboard.SetActive(false);
                     
-                    if (PhotonNetwork.room.GetMode() == 0)
+                    if (PhotonNetwork.room.GetMode() == RoomMode.Normal)
                     {
                         if (GameManager.GetInstance().localPlayer != null)
                             GameManager.GetInstance().localPlayer.ResetPosition();
@@ -733,7 +733,7 @@ namespace TanksMP
                         GameManager.GetInstance().ui.startTimeText.enabled = false;
                     }
 
-                    if (PhotonNetwork.room.GetMode() == 1 && PhotonNetwork.isMasterClient == true)
+                    if (PhotonNetwork.room.GetMode() == RoomMode.ZombieSurvival && PhotonNetwork.isMasterClient == true)
                     {
                         PerformPhotonRaiseEvent(RaiseEventCode.ResetZombieModeRound);
                     }
@@ -751,7 +751,7 @@ namespace TanksMP
                     {
                         PhotonNetwork.room.AddTime(-1); // 1 깎아준다.
 
-                        if (PhotonNetwork.room.GetMode() == 1)
+                        if (PhotonNetwork.room.GetMode() == RoomMode.ZombieSurvival)
                         {
                             if (PhotonNetwork.room.GetRoundTime() != dmTimeCode.hideAndStopTime)
                             {
@@ -806,8 +806,7 @@ namespace TanksMP
 
         public void SetHasStarted(bool b)
         {
-            Room r = PhotonNetwork.room;
-            r.SetCustomProperties(new Hashtable() { { "HasStarted", b } });
+            PhotonNetwork.room.SetCustomProperties(new Hashtable() { { "HasStarted", b } });
         }
 
         public bool GetIsStartConditionReady()
@@ -817,8 +816,7 @@ namespace TanksMP
 
         public void SetIsStartConditionReady(bool b)
         {
-            Room r = PhotonNetwork.room;
-            r.SetCustomProperties(new Hashtable() { { "isStartConditionReady", b } });
+            PhotonNetwork.room.SetCustomProperties(new Hashtable() { { "isStartConditionReady", b } });
         }
 
         public void cmdZombieRoundOver(bool isZombieWin)

@@ -120,9 +120,9 @@ namespace TanksMP
             Debug.Log("SetPlayerComponentsColor");
             if (isAllianceToThisClient)
             {
-                Color hpwhite = dmHexColors.GetColor(dmColor.blue);
+                Color hpblue = dmHexColors.GetColor(dmColor.blue);
                 label.color = Color.white;
-                healthSlider.transform.GetComponent<EnergyBarToolkit.FilledRendererUGUI>().spriteBarColor = hpwhite;
+                healthSlider.transform.GetComponent<EnergyBarToolkit.FilledRendererUGUI>().spriteBarColor = hpblue;
                 for (int index = 0; index < characterRenderers.Length; index++)
                 {
                     if (GetMode() == GameMode.Debug)
@@ -304,14 +304,14 @@ namespace TanksMP
         //Sight Range(Rough judgement)
         public static bool Sight(Vector3 target, Vector3 myPos, Vector3 myViewDir, float myViewDist, float myViewAng)
         {
-            bool flag = false;
+            bool inSight = false;
 
             float ang = Vector2.Angle(DirGet2D(myPos, target), VecGet2D(myViewDir));
 
             if (ang <= myViewAng / 2 && DistGet2D(myPos, target) < myViewDist)
-                flag = true;
+                inSight = true;
 
-            return flag;
+            return inSight;
         }
 
         public static Vector2 VecGet2D(Vector3 v)
@@ -467,18 +467,18 @@ namespace TanksMP
 
             ObscuredInt health = GetView().GetHealth();
             ObscuredInt shield = GetView().GetShield();
-            bool firstAttack = false;
+            bool alreadyListed = false;
             int i;
             for (i = 0; i < assistList.Count; i++)
             {
                 if (assistList[i].assister == bullet.owner.gameObject)
                 {
-                    firstAttack = true;
+                    alreadyListed = true;
                     assistList[i].time = 10;
                     break;
                 }
             }
-            if (!firstAttack)
+            if (!alreadyListed)
             {
                 assistList.Add(new AssistGuy(bullet.owner.gameObject, 10));
             }
@@ -559,7 +559,7 @@ namespace TanksMP
                 if (ani.GetCurrentAnimatorStateInfo(0).IsName("Shoot"))
                     return;
                 if (skillData[0].nextFire < Time.time)
-                    skillData[0].nextFire = skillData[0].nextFire += firstShotDelay;
+                    skillData[0].nextFire += firstShotDelay;
                 if (isAttackBtnPressed && lastTarget != null)
                     return;
                 transform.rotation = Quaternion.LookRotation(new Vector3(direction.x, 0, direction.y)) * Quaternion.Euler(0f, camFollow.camTransform.eulerAngles.y, 0f);
@@ -818,9 +818,9 @@ namespace TanksMP
             dmKillTextScript.instance.AddKillText(teamColor[_attackerTeam] + attackerName + endTag + "  =>  " + teamColor[_victimTeam] + victimName + endTag);
         }
         [PunRPC]
-        public void showKillMessage(string a, string b)
+        public void showKillMessage(string giverName, string receiverName)
         {
-            GameManager.GetInstance().ui.showKillMessage(a, b);
+            GameManager.GetInstance().ui.showKillMessage(giverName, receiverName);
         }
 
         [PunRPC]
@@ -917,11 +917,11 @@ namespace TanksMP
                 GameObject bulletObj;
                 if (!GetView().GetIsZombie())
                 {
-                    bulletObj = (GameObject)PoolManager.Spawn(bullets[0], bulletPosition, bulletRotation);
+                    bulletObj = PoolManager.Spawn(bullets[0], bulletPosition, bulletRotation);
                 }
                 else
                 {
-                    bulletObj = (GameObject)PoolManager.Spawn(bullets[2], bulletPosition, bulletRotation);
+                    bulletObj = PoolManager.Spawn(bullets[2], bulletPosition, bulletRotation);
                 }
                 bulletObj.GetComponent<dmProjectileBase>().owner = this.gameObject;
                 bulletObj.GetComponent<dmProjectileBase>().damage = damage;
@@ -929,28 +929,28 @@ namespace TanksMP
             }
             if (type == MissileType.powerShot)
             {
-                GameObject bulletObj = (GameObject)PoolManager.Spawn(bullets[1], bulletPosition, bulletRotation);
+                GameObject bulletObj = PoolManager.Spawn(bullets[1], bulletPosition, bulletRotation);
                 bulletObj.GetComponent<dmProjectileBase>().owner = this.gameObject;
                 bulletObj.GetComponent<dmProjectileBase>().damage = damage;
                 bulletObj.GetComponent<dmProjectileBase>().type = ProjectileType.NormalProjectile;
             }
             if (type == MissileType.energyBall)
             {
-                GameObject bulletObj = (GameObject)PoolManager.Spawn(projectiles[0], bulletPosition, bulletRotation);
+                GameObject bulletObj = PoolManager.Spawn(projectiles[0], bulletPosition, bulletRotation);
                 bulletObj.GetComponent<dmProjectileBase>().owner = this.gameObject;
                 bulletObj.GetComponent<dmProjectileBase>().damage = damage;
                 bulletObj.GetComponent<dmProjectileBase>().type = ProjectileType.ContinuousDamage;
             }
             if (type == MissileType.laser)
             {
-                GameObject bulletObj = (GameObject)PoolManager.Spawn(projectiles[1], bulletPosition, bulletRotation);
+                GameObject bulletObj = PoolManager.Spawn(projectiles[1], bulletPosition, bulletRotation);
                 bulletObj.GetComponent<dmProjectileBase>().owner = this.gameObject;
                 bulletObj.GetComponent<dmProjectileBase>().damage = damage;
                 bulletObj.GetComponent<dmProjectileBase>().type = ProjectileType.ContinuousDamage;
             }
             if (type == MissileType.ironCannon)
             {
-                GameObject bulletObj = (GameObject)PoolManager.Spawn(projectiles[2], bulletPosition, bulletRotation);
+                GameObject bulletObj = PoolManager.Spawn(projectiles[2], bulletPosition, bulletRotation);
                 bulletObj.GetComponent<dmProjectileBase>().owner = this.gameObject;
                 bulletObj.GetComponent<dmProjectileBase>().damage = damage;
                 bulletObj.GetComponent<dmProjectileBase>().type = ProjectileType.ContinuousDamage;
@@ -995,7 +995,7 @@ namespace TanksMP
 
             if (explosionFX)
             {
-                GameObject explosion = (GameObject)PoolManager.Spawn(explosionFX, transform.position, transform.rotation);
+                GameObject explosion = PoolManager.Spawn(explosionFX, transform.position, transform.rotation);
                 ParticleColor particleComponent = explosion.GetComponent<ParticleColor>();
                 if (particleComponent)
                 {
@@ -1461,10 +1461,10 @@ namespace TanksMP
                 skillData[i].isTurnOn = true;
             }
 
-            damage = (int)characterSchema.characterList[charIndex].damage;
+            damage = characterSchema.characterList[charIndex].damage;
             moveSpeed = characterSchema.characterList[charIndex].moveSpeed;
             extraMoveSpeed = 1.0f;
-            maxHealth = (int)characterSchema.characterList[charIndex].maxHealth;
+            maxHealth = characterSchema.characterList[charIndex].maxHealth;
             attackRange = characterSchema.characterList[charIndex].attackRange;
             visionRange = characterSchema.characterList[charIndex].visionRange;
 
@@ -1655,11 +1655,11 @@ namespace TanksMP
             label.text = GetView().GetName();
         }
 
-        public void TestKillMessage(int a, int b)
+        public void TestKillMessage(int attackerID, int victimID)
         {
-            Debug.Log(a+", "+b);
-            Debug.Log(PhotonView.Find(a).GetName());
-            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, (short)a, (short)PhotonView.Find(a).GetTeam(), (short)b, (short)PhotonView.Find(b).GetTeam());
+            Debug.Log(attackerID+", "+victimID);
+            Debug.Log(PhotonView.Find(attackerID).GetName());
+            photonView.RPC("RPC_AddKillMsg", PhotonTargets.AllViaServer, (short)attackerID, (short)PhotonView.Find(attackerID).GetTeam(), (short)victimID, (short)PhotonView.Find(victimID).GetTeam());
         }
     }
 }

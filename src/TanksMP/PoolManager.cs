@@ -55,7 +55,7 @@ namespace TanksMP
 			}
 			else
 			{
-				go = Object.Instantiate(prefab, pos, rot) as GameObject;
+				go = Object.Instantiate(prefab, pos, rot);
 				items[go] = new Item() { prefab = prefab, spawns = 1 };
 			}
 			go.SetActive(true);

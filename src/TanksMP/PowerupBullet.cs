@@ -9,11 +9,11 @@ namespace TanksMP
 
         public override bool Apply(Player p)
         {
-            int a = p.GetView().GetAmmo();
-            int b = p.GetView().GetBullet();
+            int ammo = p.GetView().GetAmmo();
+            int bullet = p.GetView().GetBullet();
             // Refused only when the player already holds this exact bullet type at this exact
             // amount.
-            if (a == amount && b == bulletIndex) return false; // already maximum ammo
+            if (ammo == amount && bullet == bulletIndex) return false; // already maximum ammo
 
             // Replaces the ammo count and bullet type rather than adding to them.
             p.GetView().SetAmmo(amount, bulletIndex);

@@ -8,15 +8,15 @@ namespace TanksMP
 
         public override bool Apply(Player p)
         {
-            int h = p.GetView().GetHealth();
+            int health = p.GetView().GetHealth();
             // Heals a fifth of max health, e.g. max 100 gives 20; this overwrites the Inspector
             // value.
             amount = (int)((int)p.maxHealth * 0.2f);
-            if (h == (int)p.maxHealth) return false; // already maximum health
+            if (health == (int)p.maxHealth) return false; // already maximum health
 
-            h += amount;
-            h = Mathf.Clamp(h, h, (int)p.maxHealth);
-            p.GetView().SetHealth(h);
+            health += amount;
+            health = Mathf.Clamp(health, health, (int)p.maxHealth);
+            p.GetView().SetHealth(health);
             return true;
         }
     }

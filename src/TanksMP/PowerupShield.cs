@@ -8,9 +8,9 @@ namespace TanksMP
 
         public override bool Apply(Player p)
         {
-            int s = p.GetView().GetShield();
+            int shield = p.GetView().GetShield();
             // Refused only at exactly this amount; any other shield value is set to amount.
-            if (s == amount) return false; // already has shield
+            if (shield == amount) return false; // already has shield
 
             p.GetView().SetShield(amount);
             return true;

@@ -13,7 +13,7 @@ namespace TanksMP
 		// Used for billboard effect
 		public Transform trans;
 
-		private float size;
+		private float distance;
 
 		public float scaleMultiplier = 1f;
 
@@ -30,9 +30,9 @@ namespace TanksMP
 			if(!scaleWithDistance) 
 				return;
 			
-			size = (camTrans.position - transform.position).magnitude;
+			distance = (camTrans.position - transform.position).magnitude;
 			// Scale grows linearly with distance: 20 units away with multiplier 1 gives scale 0.2.
-			transform.localScale = Vector3.one * (size * (scaleMultiplier / 100));
+			transform.localScale = Vector3.one * (distance * (scaleMultiplier / 100));
 		}
 	}
 }

@@ -407,7 +407,7 @@ namespace TanksMP
             {
                 // Mode 0 names the team and sets result sprites; mode 1 shows Human or Zombie and
                 // hides the sprites.
-                if (PhotonNetwork.room.GetMode() == 0)
+                if (PhotonNetwork.room.GetMode() == RoomMode.Normal)
                 {
                     gameOverText.text = "TEAM <color=#" + ColorUtility.ToHtmlStringRGB(team.material.color) + ">" + team.name + "</color> WINS!";
 
@@ -424,7 +424,7 @@ namespace TanksMP
                     }
                 }
 
-                if (PhotonNetwork.room.GetMode() == 1)
+                if (PhotonNetwork.room.GetMode() == RoomMode.ZombieSurvival)
                 {
                     string teamStr = string.Empty;
                     if (teamIndex == 0) teamStr = "Human";

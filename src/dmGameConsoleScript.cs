@@ -10,8 +10,6 @@ public class dmGameConsoleScript : MonoBehaviour
 {
 	public FogOfWarManager fog;
 
-	private static int num;
-
     // Use this for initialization
     private void Start ()
 	{

@@ -26,7 +26,7 @@ public class dmGoogleConnect : MonoBehaviour
 		string pw = id;
 		dmAccountDataManager.instance.id = id;
 		dmAccountDataManager.instance.pw = dmEncrypt.Encrypt(pw, 10);
-		Debug.Log((string)dmAccountDataManager.instance.id);
+		Debug.Log(dmAccountDataManager.instance.id);
 		dmAccountDataManager.instance.loginState = LoginState.LoginByGoogle;
 		UIMain.GetInstance().ChangeWindow(Windows.Main);
 	}

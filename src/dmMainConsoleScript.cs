@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 
 public class dmMainConsoleScript : MonoBehaviour
 {
-	static dmMessageBoxManager.MyDelegate qk;
+	static dmMessageBoxManager.MyDelegate testCallback;
 	
     // Use this for initialization
     private void Start ()
@@ -31,11 +31,11 @@ public class dmMainConsoleScript : MonoBehaviour
 	[CommandHandler]
 	static void test()
 	{
-		if (qk == null)
+		if (testCallback == null)
 		{
-			qk = delegatetest;
+			testCallback = delegatetest;
 		}
-		dmMessageBoxManager.instance.AddMessage("Sdfsdfsf", qk);
+		dmMessageBoxManager.instance.AddMessage("Sdfsdfsf", testCallback);
 	}
 
 	private static void delegatetest()

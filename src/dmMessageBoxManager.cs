@@ -14,7 +14,7 @@ public class dmMessageBoxManager : MonoBehaviour
 	public delegate void MyDelegate();
 	
 	public static dmMessageBoxManager instance;
-	public static MyDelegate delegateInstance;
+	public static MyDelegate okCallback;
 	
 	public GameObject blockTouchPanel;
     public GameObject minimalMessageBox;
@@ -40,10 +40,10 @@ public class dmMessageBoxManager : MonoBehaviour
 		else
 		{
 			minimalMessageBox.SetActive(false);
-			if (delegateInstance != null)
+			if (okCallback != null)
 			{
-				delegateInstance();
-				delegateInstance = null;
+				okCallback();
+				okCallback = null;
 			}
 		}
 
@@ -85,7 +85,7 @@ public class dmMessageBoxManager : MonoBehaviour
     
     public void AddMessage(string title, MyDelegate func)
     {
-	    delegateInstance += func;
+	    okCallback += func;
 	    
 	    queue.Enqueue(title);
 		

@@ -78,16 +78,15 @@ public class dmShopButtonScript : MonoBehaviour
         priceText.text = string.Format("{0:n0}", price);
     }
 
-    public void SetButtonSelectedState(bool b)
+    public void SetButtonSelectedState(bool isSelected)
     {
 
-        if (b)
+        if (isSelected)
         {
 
             // Selected 색으로
 
             Color tempColor;
-            tempColor = new Color();
             ColorUtility.TryParseHtmlString("#E7E1CFFF", out tempColor);
 
             GetComponent<Image>().color = tempColor;
@@ -95,7 +94,6 @@ public class dmShopButtonScript : MonoBehaviour
         else
         {
             Color tempColor;//DCF0F4FF
-            tempColor = new Color();
             ColorUtility.TryParseHtmlString("#DCF0F4FF", out tempColor);
 
             GetComponent<Image>().color = tempColor;

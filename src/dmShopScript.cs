@@ -149,9 +149,9 @@ public class dmShopScript : MonoBehaviour {
 			}
 		}
 	}
-	public void UpdateLevelSlider(int _level, float _nextLevel){
+	public void UpdateLevelSlider(int _level, float _levelProgress){
 		levelText.text = _level.ToString();
-		levelSlider.value = _nextLevel;
+		levelSlider.value = _levelProgress;
 	}
 	public void UpdateAllItemButtonState(){
 		for (int R = 0; R < GetTabCount (); R++) {

@@ -46,12 +46,12 @@ public class roomInfo : MonoBehaviour {
         password = (string)r.CustomProperties["PassWord"];
        
 
-        if ( modeIndex == 0 )
+        if ( modeIndex == RoomMode.Normal )
         {
             text_Mode.text = "데스매치";
         }
 
-        if( modeIndex == 1 )
+        if( modeIndex == RoomMode.ZombieSurvival )
         {
             text_Mode.text = "좀비모드";
         }

@@ -164,12 +164,11 @@ public class UIMain : MonoBehaviour
 	{
 		GameDataEditor.GDECharacterListSchemaData characterListData = GameDataManager.instance.cData;
 		GameDataEditor.GDEWeaponRootData weaponRoot = GameDataManager.instance.wData;
-		int charIndex = charToDisplay;
-		int weaponType = characterListData.characterList[charIndex].weaponType;
+		int weaponType = characterListData.characterList[charToDisplay].weaponType;
 		// currentSelected is indexed by weapon type and holds the chosen weapon within that type.
 		int weaponIndex = dmAccountDataManager.instance.currentSelected[weaponType];
 		GameDataEditor.GDEWeaponData weapon = null;
-		GameDataEditor.GDECharacterData character = characterListData.characterList[charIndex];
+		GameDataEditor.GDECharacterData character = characterListData.characterList[charToDisplay];
 
 		if(weaponType == 1){
 			weapon = weaponRoot.rifle[weaponIndex];
@@ -289,8 +288,7 @@ public class UIMain : MonoBehaviour
 			cashUnitsContainer.transform.GetChild(i).GetChild(1).GetComponent<Text>().text = string.Format("{0:n0}", cashUnits[i].amount);
 			if(cashUnits[i].discount > 0){
 				Text amountComponent = cashUnitsContainer.transform.GetChild(i).GetChild(1).GetComponent<Text>();
-				string origText = amountComponent.text;
-				amountComponent.text = origText + "(" + cashUnits[i].discount + "%)";
+				amountComponent.text = amountComponent.text + "(" + cashUnits[i].discount + "%)";
 			}
 			cashUnitsContainer.transform.GetChild(i).GetChild(0).GetChild(0).GetComponent<Text>().text = string.Format("{0:n0}", cashUnits[i].price) + " 원";
 		}
@@ -319,10 +317,7 @@ public class UIMain : MonoBehaviour
 
 
 	public dmCharacterManager characterManager;
-	/// <summary>
-	/// An empty initializer gives the enum's zero value.
-	/// </summary>
-	public Windows currWindow = new Windows {};
+	public Windows currWindow;
 	public AudioClip startSound;
 
 	public void ExitShopButtonPressed()
@@ -504,7 +499,6 @@ public class UIMain : MonoBehaviour
 	/// </summary>
 	public void OnPasswordInput(InputField _input)
 	{
-		string pwdInput = _input.text;
 		password_panel.SetActive(false);
 
         PhotonNetwork.playerName = dmAccountDataManager.instance.nickname;
@@ -601,7 +595,7 @@ public class UIMain : MonoBehaviour
 	public void EnterRoom_password()
 	{
 		print("enter");
-		PhotonNetwork.playerName = PlayerPrefs.GetString("TM_playerName");
+		PhotonNetwork.playerName = PlayerPrefs.GetString(PrefsKeys.playerName);
 		Toggle selectedToggle = roomItem_Container.transform.GetComponent<ToggleGroup>().ActiveToggles().FirstOrDefault();
 
 		if (selectedToggle == null)

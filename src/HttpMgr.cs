@@ -163,7 +163,7 @@ public abstract class HttpWWW
 
     public abstract void SetForm(WWWForm _form);
     public abstract void SetJson(JSONObject js);
-    public abstract void SetNull(string a);
+    public abstract void SetNull(string packet);
     public abstract void ClearData();
     public abstract void SetData( string _key, string _data );
     public abstract void SetData( string _key, object _data );
@@ -194,14 +194,13 @@ public class HttpWWW_form : HttpWWW
         SetForm(api_form);
     }
 
-    public override void SetNull(string a)
+    public override void SetNull(string packet)
     {
-        string fParam = a;
-        Debug.Log("Call JSON : " + a);
-        Debug.Log( string.Format( "{0}{1}", m_url, a ) );
+        Debug.Log("Call JSON : " + packet);
+        Debug.Log( string.Format( "{0}{1}", m_url, packet ) );
 
         WWWForm api_form = new WWWForm();
-        api_form.AddField("packet", fParam);
+        api_form.AddField("packet", packet);
         SetForm(api_form);
     }
 
@@ -289,13 +288,12 @@ class AES256Cipher
         {
             using(var cse = new CryptoStream(ms, encrypt, CryptoStreamMode.Write))
             {
-                byte[] xXml = Encoding.UTF8.GetBytes(Input);
-                cse.Write(xXml, 0, xXml.Length);
+                byte[] inputBytes = Encoding.UTF8.GetBytes(Input);
+                cse.Write(inputBytes, 0, inputBytes.Length);
              } 
             encrypted = ms.ToArray();
          }
-        string send = System.Convert.ToBase64String(encrypted);
-        return send;
+        return System.Convert.ToBase64String(encrypted);
     }
 
     public string AES_decrypt(string input)
@@ -314,20 +312,19 @@ class AES256Cipher
         aes.IV = new byte[16];
 
         var decrypt = aes.CreateDecryptor();
-        byte[] xBuff = null;
+        byte[] decrypted = null;
 
         using (var ms = new MemoryStream())
         {
             using (var cse = new CryptoStream(ms, decrypt, CryptoStreamMode.Write))
             {
-                byte[] xXml = Convert.FromBase64String(Input);
-                cse.Write(xXml, 0, xXml.Length);
+                byte[] cipherBytes = Convert.FromBase64String(Input);
+                cse.Write(cipherBytes, 0, cipherBytes.Length);
             }
-            xBuff = ms.ToArray();
+            decrypted = ms.ToArray();
         }
 
-        String Output = Encoding.UTF8.GetString(xBuff);
-        return Output;
+        return Encoding.UTF8.GetString(decrypted);
     }
 }
 
@@ -341,14 +338,13 @@ public class HttpWWW_json : HttpWWW
     {
     }
 
-    public override void SetNull(string a)
+    public override void SetNull(string packet)
     {
-        string fParam = a;
-        Debug.Log("Call JSON : " + a);
-        Debug.Log( string.Format( "{0}{1}", m_url, a ) );
+        Debug.Log("Call JSON : " + packet);
+        Debug.Log( string.Format( "{0}{1}", m_url, packet ) );
 
         WWWForm api_form = new WWWForm();
-        api_form.AddField("packet", fParam);
+        api_form.AddField("packet", packet);
         SetForm(api_form);
     }
 
@@ -398,10 +394,10 @@ public class HttpWWW_json : HttpWWW
 
     public override WWW GetWWW()
     {
-        string str = GameDataEditor.Json.Serialize( m_dataList );
+        string json = GameDataEditor.Json.Serialize( m_dataList );
 
-        str = WWW.EscapeURL( str );
-        string url = string.Format( "{0}{1}", m_url, str );
+        json = WWW.EscapeURL( json );
+        string url = string.Format( "{0}{1}", m_url, json );
 
         return new WWW( url );
     }

@@ -22,8 +22,7 @@ public class Http_ConCheck : HttpBase
 
     protected override void ReceiveData( Dictionary<string, object> _data )
     {
-        int result = HttpMgr.GetConvertInt( _data, "result" );
-        m_result = result;
+        m_result = HttpMgr.GetConvertInt( _data, "result" );
     }
 
     int m_result;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4: version check, sign-in and the database login, test login, nickname and sign-up, logout, the
+// Version check, sign-in and the database login, test login, nickname and sign-up, logout, the
 // connection check, pause and quit.
 public class AccountTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: the two debug consoles run from typed lines, the options, the menu's shaking buttons and toggle images,
+// The two debug consoles run from typed lines, the options, the menu's shaking buttons and toggle images,
 // the effects and the tank products.
 public class ConsoleTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 5: the game data at start-up, the character preview and the stats panel.
+// The game data at start-up, the character preview and the stats panel.
 public class GameDataTests
 {
 	const string Loaded = "Status: game data loaded: 3 characters, 1 zombies, 3 rifles, 3 pistols, 3 snipers";

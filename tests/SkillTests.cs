@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Issue 9: skills and the ultimate gauge, power-ups, the zombie mode and its fog of war, run from a room the program
+// Skills and the ultimate gauge, power-ups, the zombie mode and its fog of war, run from a room the program
 // creates itself; other players come in with `join NICK TEAM`.
 public class SkillTests
 {
